@@ -1,0 +1,4 @@
+using UnityEngine;
+
+/// <summary>Inspector marker: the field is shown but not editable. No behaviour.</summary>
+public class ReadOnlyAttribute : PropertyAttribute { }

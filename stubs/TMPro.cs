@@ -1,0 +1,2 @@
+// Stand-in for the TextMesh Pro package: JumpingCat only imports the namespace.
+namespace TMPro { }
