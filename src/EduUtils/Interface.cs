@@ -63,7 +63,10 @@ namespace EduUtils.Interface.Scorekeeping {
             return instance;
         }
 
-        public void setScore(string scene, float score) { scores[scene] = score; }
+        public void setScore(string scene, float score) {
+            scores[scene] = score;
+            Debug.Log("Score " + scene + ": " + score);
+        }
 
         /// <summary>Scores of the scenes cap{cap}game1..cap{cap}game{count}, 0 where none.</summary>
         public float[] getScoresForCap(int cap, int count) {
