@@ -174,7 +174,7 @@ namespace UnityEngine
             }
             Type vt = v.GetType();
             if (vt.IsDefined(typeof(SerializableAttribute), false) && !(vt.Namespace ?? "").StartsWith("System")) {
-                object r = Activator.CreateInstance(vt, true);
+                object r = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
                 copyFields(v, r, map, false);
                 result = r; return true;
             }
