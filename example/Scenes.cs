@@ -7,11 +7,7 @@ using UnityEngine;
 /// </summary>
 public static partial class Scenes
 {
-    public static Dictionary<string, string> aliases = new Dictionary<string, string>();
-
-    /// <summary>The chapter screen, where every game's die lands.</summary>
-    public static void Interface_CapitolScene()
-    {
-        Make.Obj("chapter 1");
-    }
+    public static Dictionary<string, string> aliases = new Dictionary<string, string> {
+        { "cap1game2", "CalculateTime" },
+    };
 }

@@ -11,7 +11,7 @@ public class CalculateTimeTests
     }
 
     /// <summary>The clock showing the start time plus the duration, read as a player reads the scene.</summary>
-    static GameObject rightClock(Play p)
+    internal static GameObject rightClock(Play p)
     {
         string duration = p.Find("durations").transform.Cast<Transform>().First(t => t.gameObject.activeSelf).name;
         string[] hm = duration.TrimStart('+').Split(':');
@@ -20,16 +20,22 @@ public class CalculateTimeTests
             .First(c => Mathf.Abs(shown(c) - goal) < 0.05f || Mathf.Abs(shown(c) - goal) > 11.95f);
     }
 
-    [Fact]
-    public void FiveRightClocksWinWithScore100()
+    /// <summary>Answers the five questions right.</summary>
+    internal static void win(Play p)
     {
-        Play p = new Play("CalculateTime", 3);
         for (int q = 0; q < 5; q++)
         {
             p.Do("wait 3").Do("click " + rightClock(p).name);
             Assert.Equal(q + 1, p.log.Count(l => l == "GOOD CLICK"));
             p.Do("wait 1.5");
         }
+    }
+
+    [Fact]
+    public void FiveRightClocksWinWithScore100()
+    {
+        Play p = new Play("CalculateTime", 3);
+        win(p);
         Assert.True(p.Logged("Score CalculateTime: 100"));
         Assert.Equal("Interface_Capitol", p.Scene);
     }
