@@ -43,7 +43,8 @@ public class MoviePlayerStandIn : MonoBehaviour
     void Start()
     {
         MovieConfig movie = MovieConfig.current;
-        Debug.Log(movie == null ? "No movie to play" : "Playing movie " + movie.movie + ", then " + movie.nextScene + ", back to " + movie.backScene);
+        Debug.Log(movie == null ? "No movie to play" : "Playing movie " + movie.movie + ", then " + movie.nextScene + ", back to " + movie.backScene
+            + "; chapter playlist at " + InterfacePlayList.ActionList.currentChapter.currentIndex);
     }
 }
 
