@@ -291,10 +291,8 @@ public class ClimbingFox : MainGameScript
         }
 
         clockArrow.rotation = Quaternion.identity;
-        // This first clock tween has no "FOX_CLIMB" id, so killing that id on a correct click does
-        // not stop it.
         clockArrow.DORotate(new Vector3(0, 0, -360), clockTime, RotateMode.FastBeyond360).SetEase(Ease.Linear)
-            .OnComplete(RanOutOfTime);
+            .OnComplete(RanOutOfTime).SetId("FOX_CLIMB");
         canClick = true;
     }
 
