@@ -32,7 +32,7 @@ public static partial class Scenes
             {
                 float x = -3 + 1.5f * j;
                 ObjectSequence cell = Make.Seq("cell_" + i + "_" + j, x, y, null, looks);
-                cell.children = kids(cell.transform);
+                cell.children = cell.transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
                 Make.Obj("cover", x, y, cell.transform);
                 cell.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1.4f, 1.4f);
                 game.grid[i].elements[j] = cell;
@@ -68,7 +68,7 @@ public static partial class Scenes
             game.setClickables[s] = new MultiDimensionalGameObjectArray {
                 elements = words[s].Select((w, k) => Make.Button(w.Replace("-", ""), -3 + 3 * k, -4, panel, 2, 1)).ToArray() };
         }
-        game.sets.children = kids(game.sets.transform);
+        game.sets.children = game.sets.transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
         game.setWords = Make.Add<ObjectSequence>("setWords", 0, -2, game.box.transform);
         game.setWordSequences = new ObjectSequence[2];
         game.setWordParts = new MultiDimensionalSpriteArray[2];
@@ -85,6 +85,4 @@ public static partial class Scenes
         }
         game.box.SetActive(false);
     }
-
-    static GameObject[] kids(Transform t) { return t.Cast<Transform>().Select(c => c.gameObject).ToArray(); }
 }
