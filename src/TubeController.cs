@@ -38,7 +38,7 @@ public class TubeController : MonoBehaviour
         int firstFreePosition = GetFirstBallPosition();
         if(firstFreePosition>=0){
             tempResult = positions[firstFreePosition].GetChild(0).gameObject.GetComponent<ObjectSequence>();
-            tempResult.transform.parent=null;
+            tempResult.transform.parent=transform;
             
         }
         return tempResult;
