@@ -8,6 +8,8 @@ using UnityEngine;
 public static partial class Scenes
 {
     public static Dictionary<string, string> aliases = new Dictionary<string, string> {
+        { "cap1game1", "ChickenMath" },
         { "cap1game2", "CalculateTime" },
+        { "cap1game3", "ClimbingFox" },
     };
 }
