@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -65,22 +66,13 @@ public static partial class Scenes
             Make.Button("MouseTarget", x, y, shroom.transform, 1.2f, 1.2f).transform.position = new Vector3(x, y, -1);
         }
         // The name lists the links, "A-B" both ways.
-        foreach (string link in name.Split(' '))
+        foreach (string link in name.Split(' ').Skip(1))
         {
-            string[] ends = link.Split('-');
-            if (ends.Length < 2) continue;
-            link2(level.transform.Find(ends[0]).GetComponent<PhageShroom>(), level.transform.Find(ends[1]).GetComponent<PhageShroom>());
-            link2(level.transform.Find(ends[1]).GetComponent<PhageShroom>(), level.transform.Find(ends[0]).GetComponent<PhageShroom>());
+            PhageShroom a = level.transform.Find(link.Split('-')[0]).GetComponent<PhageShroom>();
+            PhageShroom b = level.transform.Find(link.Split('-')[1]).GetComponent<PhageShroom>();
+            a.connectedShrooms = (a.connectedShrooms ?? new PhageShroom[0]).Append(b).ToArray();
+            b.connectedShrooms = (b.connectedShrooms ?? new PhageShroom[0]).Append(a).ToArray();
         }
         return level;
-    }
-
-    static void link2(PhageShroom from, PhageShroom to)
-    {
-        PhageShroom[] old = from.connectedShrooms ?? new PhageShroom[0];
-        PhageShroom[] links = new PhageShroom[old.Length + 1];
-        old.CopyTo(links, 0);
-        links[old.Length] = to;
-        from.connectedShrooms = links;
     }
 }
