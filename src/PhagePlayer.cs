@@ -124,8 +124,8 @@ public class PhagePlayer : MonoBehaviour
             // Did we hit the origin of the bug?
             if(shroom != sourceBug.from)
             {
-                // Shroom will contest the occupancy, or add to the bugs its holding; a bug whose home was taken meanwhile is lost
-                if (sourceBug.from.bugPrefab.type == sourceBug.type) shroom.addBug(sourceBug.from, sourceBug);
+                // Shroom will contest the occupancy, or add to the bugs its holding
+                shroom.addBug(sourceBug.from, sourceBug);
 
                 Destroy(sourceBug.gameObject);
             }
