@@ -35,7 +35,7 @@ public static class Host
                 PlayerLoop.scenes[m.Name.Substring(0, m.Name.Length - 5)] = (Action)m.CreateDelegate(typeof(Action));
         foreach (var alias in Scenes.aliases) PlayerLoop.scenes[alias.Key] = PlayerLoop.scenes[alias.Value];
         ids.Clear();
-        PlayerLoop.LoadScene(scene);
+        PlayerLoop.Boot(scene);
         PlayerLoop.Step();
     }
 

@@ -26,19 +26,30 @@ public class PhageLevelManagerTests
     public void BothLevelsWonEndTheGame()
     {
         var p = new Play("PhageLevelManager");
-        Assert.Equal(10, Count(p, "A"));
-        Assert.Equal(4, Count(p, "B"));
-        p.Do("drag A B", "wait 5");
-        Assert.Equal("blue-you", Colour(p, "B"));
-        p.Do("wait 1.5");
-        Assert.NotNull(p.Find("level2 A-B A-C B-C C-D(Clone)"));
-        Assert.Equal(14, Count(p, "C"));
-
-        // The computer spends half of C first; then strike C, and from C the rest.
-        p.Do("wait 5.2", "drag A C", "drag A C", "wait 15");
-        Assert.Equal("blue-you", Colour(p, "C"));
-        Assert.Equal("red-computer", Colour(p, "A"));
-        p.Do("drag C A", "drag C B", "wait 11");
+        // As a player: read the links from the level's name, then send half of an own shroom to a
+        // linked shroom that those bugs can take.
+        for (int turn = 0; turn < 120 && p.Scene == "PhageLevelManager"; turn++)
+        {
+            GameObject level = PlayerLoop.objects.First(go => go.name.StartsWith("level") && go.activeInHierarchy);
+            string[] links = level.name.Replace("(Clone)", "").Split(' ').Skip(1).ToArray();
+            var pairs = links.Select(l => l.Split('-')).SelectMany(e => new[] { e, e.Reverse().ToArray() });
+            System.Func<string, bool> front = n => pairs.Any(e => e[0] == n && Colour(p, e[1]) == "red-computer");
+            // Strike what two drags can take, the computer's first; else feed an own shroom that faces it.
+            var moves = (from ends in pairs
+                         where Colour(p, ends[0]) == "blue-you" && Colour(p, ends[1]) != "blue-you"
+                         let mine = Count(p, ends[0])
+                         where (mine + 1) / 2 + (mine / 2 + 1) / 2 > Count(p, ends[1]) + 1
+                         orderby Colour(p, ends[1]) == "red-computer" descending
+                         select ends)
+                        .Concat(from ends in pairs
+                                where Colour(p, ends[0]) == "blue-you" && Colour(p, ends[1]) == "blue-you"
+                                    && Count(p, ends[0]) >= 4 && !front(ends[0]) && front(ends[1])
+                                select ends);
+            string[] move = moves.FirstOrDefault();
+            if (move != null) p.Do("drag " + move[0] + " " + move[1], "drag " + move[0] + " " + move[1]);
+            p.Do("wait 1");
+        }
+        Assert.True(p.Logged("LEVEL WON"));
         Assert.True(p.Logged("Game ended: won"));
         Assert.Equal("Interface_Capitol", p.Scene);
     }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
         public int pixelWidth = 1600, pixelHeight = 900;
 
         public static Camera main {

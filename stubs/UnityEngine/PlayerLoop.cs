@@ -18,6 +18,7 @@ namespace UnityEngine
         static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         static int building;
+        static long frames;
 
         internal class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
 
@@ -44,6 +45,13 @@ namespace UnityEngine
         internal static void logException(Exception e) {
             if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             log("Exception: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+        }
+
+        /// <summary>The program starts: the clock goes back to 0.</summary>
+        public static void Boot(string scene) {
+            frames = 0;
+            Time.time = 0;
+            LoadScene(scene);
         }
 
         // ---------- scenes ----------
@@ -222,7 +230,7 @@ namespace UnityEngine
         public static void KeyDown(KeyCode key) { pendingKey = key; }
 
         /// <summary>The topmost enabled collider at a world point: the nearest to the camera (lowest z), then the newest.</summary>
-        public static Collider2D ColliderAt(Vector2 world) {
+        static Collider2D ColliderAt(Vector2 world) {
             Collider2D best = null;
             foreach (GameObject go in objects)
                 if (go.activeInHierarchy)
@@ -237,8 +245,6 @@ namespace UnityEngine
             Camera cam = Camera.main;
             Input.mousePosition = cam == null ? mouseWorld : cam.WorldToScreenPoint(mouseWorld);
             Input.buttonDown = pendingDown; Input.buttonUp = pendingUp; Input.keyDown = pendingKey;
-            if (pendingDown) Input.buttonHeld = true;
-            if (pendingUp) Input.buttonHeld = false;
             Collider2D hit = ColliderAt(mouseWorld);
             GameObject over = hit == null ? null : hit.gameObject;
             if (over != hovered) {
@@ -250,7 +256,6 @@ namespace UnityEngine
             if (pendingUp && pressed != null) {
                 GameObject p = pressed;
                 pressed = null;
-                sendToObject(p, "OnMouseUp");
                 if (p == over) sendToObject(p, "OnMouseUpAsButton");
             }
             pendingDown = pendingUp = false; pendingKey = null;
@@ -271,7 +276,7 @@ namespace UnityEngine
                     if (c is Collider2D && ((Collider2D)c).enabled) colliders.Add((Collider2D)c);
                 }
             }
-            var now = new HashSet<(Collider2D, Collider2D)>();
+            var now = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider2D a = colliders[i], b = colliders[j];
@@ -282,7 +287,7 @@ namespace UnityEngine
                     sendToObject(pair.Item1.gameObject, "OnTriggerEnter2D", pair.Item2, false);
                     sendToObject(pair.Item2.gameObject, "OnTriggerEnter2D", pair.Item1, false);
                 }
-            touching = now;
+            touching = new HashSet<(Collider2D, Collider2D)>(now);
         }
 
         static bool overlap(Collider2D a, Collider2D b) {
@@ -302,8 +307,9 @@ namespace UnityEngine
         // ---------- the frame ----------
         /// <summary>One frame: Start, physics and triggers, mouse, Update, coroutines, Invoke, tweens, destroys, scene load.</summary>
         public static void Step() {
+            frames++;
             Time.deltaTime = frameTime;
-            Time.time += frameTime;
+            Time.time = (float)(frames * (double)frameTime);
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.started && !mb.destroyed && mb.isActiveAndEnabled) { mb.started = true; send(mb, "Start"); }
             fixedStep(frameTime);
@@ -343,17 +349,16 @@ namespace UnityEngine
         public static float fixedDeltaTime = PlayerLoop.frameTime;
     }
 
-    public enum KeyCode { None, Space, Return, Escape }
+    public enum KeyCode { None, Space }
 
     public static class Input
     {
         public static Vector3 mousePosition;
-        internal static bool buttonDown, buttonUp, buttonHeld;
+        internal static bool buttonDown, buttonUp;
         internal static KeyCode? keyDown;
         /// <summary>The host's one mouse answers for every button.</summary>
         public static bool GetMouseButtonDown(int button) { return buttonDown; }
         public static bool GetMouseButtonUp(int button) { return buttonUp; }
-        public static bool GetMouseButton(int button) { return buttonHeld; }
         public static bool GetKeyDown(KeyCode key) { return keyDown == key; }
     }
 
