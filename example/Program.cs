@@ -63,7 +63,7 @@ public static class Host
                 PlayerLoop.MouseMove(points(a)[0]); PlayerLoop.Step();
                 break;
             case "key":
-                PlayerLoop.KeyDown(a[0].ToLower() == "space" ? KeyCode.Space : (KeyCode)Enum.Parse(typeof(KeyCode), a[0], true));
+                PlayerLoop.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), a[0], true));
                 PlayerLoop.Step();
                 break;
             case "wait":
