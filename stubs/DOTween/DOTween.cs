@@ -133,19 +133,20 @@ namespace DG.Tweening
         }
 
         public static Tweener DOMoveX(this Transform t, float to, float duration, bool snapping = false) {
-            float from = 0;
-            return DOTween.To(t, duration, () => from = t.position.x, e => {
-                Vector3 p = t.position;
-                p.x = Snap(from + (to - from) * e, snapping);
-                t.position = p;
-            });
+            return moveAxis(t, true, to, duration, snapping);
         }
 
         public static Tweener DOMoveY(this Transform t, float to, float duration, bool snapping = false) {
+            return moveAxis(t, false, to, duration, snapping);
+        }
+
+        /// <summary>Moves along x or y alone, so an x and a y tween can run on one transform together.</summary>
+        static Tweener moveAxis(Transform t, bool x, float to, float duration, bool snapping) {
             float from = 0;
-            return DOTween.To(t, duration, () => from = t.position.y, e => {
+            return DOTween.To(t, duration, () => from = x ? t.position.x : t.position.y, e => {
                 Vector3 p = t.position;
-                p.y = Snap(from + (to - from) * e, snapping);
+                float v = Snap(from + (to - from) * e, snapping);
+                if (x) p.x = v; else p.y = v;
                 t.position = p;
             });
         }

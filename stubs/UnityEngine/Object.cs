@@ -28,8 +28,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)PlayerLoop.Clone(original); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-            T copy = (T)PlayerLoop.Clone(original, position, rotation);
-            return copy;
+            return (T)PlayerLoop.Clone(original, position, rotation);
         }
 
         /// <summary>Marks the object; it goes away at the end of the frame.</summary>

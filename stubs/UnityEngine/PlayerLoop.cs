@@ -120,7 +120,7 @@ namespace UnityEngine
             try {
                 copy = cloneTree(src, map);
                 foreach (var pair in new List<KeyValuePair<object, object>>(map))
-                    if (pair.Key is Component) copyFields(pair.Key, pair.Value, map, pair.Key is Transform || pair.Value.GetType().Namespace == "UnityEngine");
+                    if (pair.Key is Component) copyFields(pair.Key, pair.Value, map);
                 copy.transform.parentTransform = null;
                 copy.name = src.name + "(Clone)";
                 if (position.HasValue) { copy.transform.localPosition = position.Value; copy.transform.localRotation = rotation.Value; }
@@ -147,9 +147,9 @@ namespace UnityEngine
         }
 
         /// <summary>Public fields (what the inspector serializes), or every field of the engine's own types.</summary>
-        static IEnumerable<FieldInfo> serializedFields(Type t, bool allFields = false) {
+        static IEnumerable<FieldInfo> serializedFields(Type t) {
             for (; t != null && t != typeof(Object); t = t.BaseType) {
-                bool engine = allFields || t.Namespace == "UnityEngine";
+                bool engine = t.Namespace == "UnityEngine";
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (engine || f.IsPublic) yield return f;
@@ -157,8 +157,8 @@ namespace UnityEngine
             }
         }
 
-        static void copyFields(object src, object dst, Dictionary<object, object> map, bool allFields) {
-            foreach (FieldInfo f in serializedFields(src.GetType(), allFields)) {
+        static void copyFields(object src, object dst, Dictionary<object, object> map) {
+            foreach (FieldInfo f in serializedFields(src.GetType())) {
                 if (f.Name == "owner") continue;
                 object v;
                 if (remap(f.GetValue(src), f.FieldType, map, out v)) f.SetValue(dst, v);
@@ -183,7 +183,7 @@ namespace UnityEngine
             Type vt = v.GetType();
             if (vt.IsDefined(typeof(SerializableAttribute), false) && !(vt.Namespace ?? "").StartsWith("System")) {
                 object r = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
-                copyFields(v, r, map, false);
+                copyFields(v, r, map);
                 result = r; return true;
             }
             return false;
