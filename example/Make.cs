@@ -14,7 +14,7 @@ public static class Make
     public static GameObject Obj(string name, float x = 0, float y = 0, Transform parent = null)
     {
         GameObject go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent, false);
+        if (parent != null) go.transform.parent = parent;
         go.transform.position = new Vector3(x, y, 0);
         return go;
     }

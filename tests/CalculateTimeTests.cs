@@ -17,7 +17,7 @@ public class CalculateTimeTests
         string[] hm = duration.TrimStart('+').Split(':');
         float goal = (shown(p.Find("startClock")) + int.Parse(hm[0]) + (hm[1] == "30" ? 0.5f : 0)) % 12;
         return new[] { "clock1", "clock2", "clock3" }.Select(p.Find)
-            .First(c => Mathf.Abs(shown(c) - goal) < 0.05f || Mathf.Abs(shown(c) - goal) > 11.95f);
+            .First(c => System.Math.Abs(shown(c) - goal) < 0.05f || System.Math.Abs(shown(c) - goal) > 11.95f);
     }
 
     /// <summary>Answers the five questions right.</summary>

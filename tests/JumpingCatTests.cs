@@ -12,7 +12,7 @@ public class JumpingCatTests
 
     static int number(GameObject cheese)
     {
-        return 10 * digit(cheese.transform.Find("number/tens")) + digit(cheese.transform.Find("number/units"));
+        return 10 * digit(cheese.transform.Find("number").Find("tens")) + digit(cheese.transform.Find("number").Find("units"));
     }
 
     /// <summary>The shown cheeses whose numbers are still on their plates, lowest number first.</summary>

@@ -40,16 +40,6 @@ namespace DG.Tweening
             if (end) Finish();
         }
 
-        /// <summary>Jumps to the end value (the last loop's) and calls OnComplete.</summary>
-        internal void Complete() {
-            if (dead) return;
-            if (target == null) { dead = true; return; }
-            Start();
-            if (loops > 0) done = loops - 1;
-            Set(1);
-            Finish();
-        }
-
         void Start() {
             if (started) return;
             started = true;
@@ -107,11 +97,8 @@ namespace DG.Tweening
             return tweens.FindAll(t => !t.dead && (o == null || ReferenceEquals(t.target, o) || Equals(t.id, o)));
         }
 
-        internal static int Kill(List<Tween> found, bool complete) {
-            foreach (Tween t in found) {
-                if (complete) t.Complete();
-                else t.dead = true;
-            }
+        internal static int Kill(List<Tween> found) {
+            foreach (Tween t in found) t.dead = true;
             return found.Count;
         }
 
@@ -120,8 +107,9 @@ namespace DG.Tweening
             return found.Count;
         }
 
-        public static int Kill(object targetOrId, bool complete = false) { return targetOrId == null ? 0 : Kill(Find(targetOrId), complete); }
-        public static int KillAll(bool complete = false) { return Kill(Find(null), complete); }
+        public static int Kill(object targetOrId) { return targetOrId == null ? 0 : Kill(Find(targetOrId)); }
+        /// <summary>No caller completes the tweens it kills.</summary>
+        public static int KillAll(bool complete = false) { return Kill(Find(null)); }
         public static int Pause(object targetOrId) { return targetOrId == null ? 0 : SetPaused(Find(targetOrId), true); }
     }
 
@@ -129,7 +117,7 @@ namespace DG.Tweening
     {
         public static Tweener DOMove(this Transform t, Vector3 to, float duration, bool snapping = false) {
             Vector3 from = default(Vector3);
-            return DOTween.To(t, duration, () => from = t.position, e => t.position = Snap(from + (to - from) * e, snapping));
+            return DOTween.To(t, duration, () => from = t.position, e => t.position = from + (to - from) * e);
         }
 
         public static Tweener DOMoveX(this Transform t, float to, float duration, bool snapping = false) {
@@ -145,7 +133,7 @@ namespace DG.Tweening
             float from = 0;
             return DOTween.To(t, duration, () => from = x ? t.position.x : t.position.y, e => {
                 Vector3 p = t.position;
-                float v = Snap(from + (to - from) * e, snapping);
+                float v = from + (to - from) * e;
                 if (x) p.x = v; else p.y = v;
                 t.position = p;
             });
@@ -153,7 +141,7 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMove(this Transform t, Vector3 to, float duration, bool snapping = false) {
             Vector3 from = default(Vector3);
-            return DOTween.To(t, duration, () => from = t.localPosition, e => t.localPosition = Snap(from + (to - from) * e, snapping));
+            return DOTween.To(t, duration, () => from = t.localPosition, e => t.localPosition = from + (to - from) * e);
         }
 
         /// <summary>Fast: the shortest way to the angles; FastBeyond360: from the current angles to
@@ -189,11 +177,11 @@ namespace DG.Tweening
             }, e => {
                 float f = e * n;
                 int i = System.Math.Min((int)f, n - 1);
-                t.localPosition = Snap(from + points[i] + (points[i + 1] - points[i]) * (f - i), snapping);
+                t.localPosition = from + points[i] + (points[i + 1] - points[i]) * (f - i);
             });
         }
 
-        public static int DOKill(this Transform t, bool complete = false) { return DOTween.Kill(DOTween.Find(t), complete); }
+        public static int DOKill(this Transform t) { return DOTween.Kill(DOTween.Find(t)); }
         public static int DOPause(this Transform t) { return DOTween.SetPaused(DOTween.Find(t), true); }
         public static int DOPlay(this Transform t) { return DOTween.SetPaused(DOTween.Find(t), false); }
 
@@ -209,7 +197,5 @@ namespace DG.Tweening
         }
 
         static float Shortest(float d) { return ((d % 360) + 540) % 360 - 180; }
-        static float Snap(float v, bool snapping) { return snapping ? (float)System.Math.Round(v) : v; }
-        static Vector3 Snap(Vector3 v, bool snapping) { return snapping ? new Vector3(Snap(v.x, true), Snap(v.y, true), Snap(v.z, true)) : v; }
     }
 }

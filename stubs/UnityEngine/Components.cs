@@ -34,7 +34,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
     }
 
@@ -71,8 +70,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
-        protected Vector3 center { get { return transform.TransformPoint(offset); } }
+        protected Vector3 center { get { return transform.position; } }
         public virtual Bounds bounds { get { return new Bounds(center, Vector3.zero); } }
         internal virtual bool OverlapPoint(Vector3 p) { return bounds.Contains(p); }
     }
@@ -93,8 +91,6 @@ namespace UnityEngine
         internal override bool OverlapPoint(Vector3 p) { Vector3 d = p - center; d.z = 0; return d.magnitude <= worldRadius; }
     }
 
-    public enum ForceMode2D { Force, Impulse }
-
     /// <summary>Dynamic bodies fall under gravity and move by their velocity; no collisions are solved.</summary>
     public class Rigidbody2D : Component
     {
@@ -104,8 +100,6 @@ namespace UnityEngine
         public float mass = 1;
         public float gravityScale = 1;
         internal Vector2 force;
-        public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force) {
-            if (mode == ForceMode2D.Impulse) velocity += f / mass; else force += f;
-        }
+        public void AddForce(Vector2 f) { force += f; }
     }
 }

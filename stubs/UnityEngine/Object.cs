@@ -21,7 +21,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object o) { return ReferenceEquals(this, o) || (o is null && destroyed); }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
@@ -80,15 +79,15 @@ namespace UnityEngine
             foreach (Component c in components) if (!c.destroyed && c is T) return c as T;
             return null;
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class {
+        public T[] GetComponentsInChildren<T>() where T : class {
             List<T> found = new List<T>();
-            collect(found, includeInactive);
+            collect(found);
             return found.ToArray();
         }
-        void collect<T>(List<T> found, bool includeInactive) where T : class {
-            if (!includeInactive && !activeInHierarchy) return;
+        void collect<T>(List<T> found) where T : class {
+            if (!activeInHierarchy) return;
             foreach (Component c in components) if (!c.destroyed && c is T) found.Add(c as T);
-            foreach (Transform child in transform.children) child.gameObject.collect(found, includeInactive);
+            foreach (Transform child in transform.children) child.gameObject.collect(found);
         }
     }
 
@@ -99,9 +98,7 @@ namespace UnityEngine
         public Transform transform { get { return owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class {
-            return owner.GetComponentsInChildren<T>(includeInactive);
-        }
+        public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -115,8 +112,7 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) {
-            Coroutine c = new Coroutine { owner = this };
-            c.stack.Push(routine);
+            Coroutine c = new Coroutine { owner = this, routine = routine };
             c.step();
             if (!c.done) PlayerLoop.coroutines.Add(c);
             return c;
@@ -132,9 +128,6 @@ namespace UnityEngine
                 owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
         }
         public void CancelInvoke() { PlayerLoop.invokes.RemoveAll(i => i.owner == this); }
-        public void CancelInvoke(string methodName) {
-            PlayerLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        }
     }
 
     public class YieldInstruction { }
@@ -144,31 +137,21 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    /// <summary>A running routine: nested routines stack up; it waits on seconds or on another routine.</summary>
+    /// <summary>A running routine: it waits on seconds, or a frame for anything else it yields.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal float waitUntil;
-        internal Coroutine waitFor;
         internal bool done;
 
         internal void step() {
-            if (waitFor != null && !waitFor.done) return;
             if (Time.time + 1e-4f < waitUntil) return;
-            waitFor = null;
-            while (stack.Count > 0) {
-                IEnumerator top = stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); } catch (Exception e) { PlayerLoop.logException(e); done = true; return; }
-                if (!more) { stack.Pop(); continue; }
-                object y = top.Current;
-                if (y is WaitForSeconds) { waitUntil = Time.time + ((WaitForSeconds)y).seconds; return; }
-                if (y is Coroutine) { waitFor = (Coroutine)y; return; }
-                if (y is IEnumerator) { stack.Push((IEnumerator)y); continue; }
-                return;
-            }
-            done = true;
+            bool more;
+            try { more = routine.MoveNext(); } catch (Exception e) { PlayerLoop.logException(e); done = true; return; }
+            if (!more) { done = true; return; }
+            WaitForSeconds wait = routine.Current as WaitForSeconds;
+            if (wait != null) waitUntil = Time.time + wait.seconds;
         }
     }
 
@@ -180,29 +163,25 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
+        /// <summary>Setting it keeps the world position and rotation.</summary>
+        public Transform parent {
+            get { return parentTransform; }
+            set {
+                Vector3 pos = position; Quaternion rot = rotation;
+                if (!(parentTransform is null)) parentTransform.children.Remove(this);
+                parentTransform = value;
+                if (!(value is null)) value.children.Add(this);
+                position = pos; rotation = rot;
+                if (!(value is null) && gameObject.activeInHierarchy) PlayerLoop.Awaken(gameObject);
+            }
+        }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
-        public void SetParent(Transform newParent, bool worldPositionStays = true) {
-            Vector3 pos = position; Quaternion rot = rotation;
-            if (!(parentTransform is null)) parentTransform.children.Remove(this);
-            parentTransform = newParent;
-            if (!(newParent is null)) newParent.children.Add(this);
-            if (worldPositionStays) { position = pos; rotation = rot; }
-            if (!(newParent is null) && gameObject.activeInHierarchy) PlayerLoop.Awaken(gameObject);
-        }
-
-        /// <summary>A direct child by name, or a path of names separated by '/'.</summary>
-        public Transform Find(string path) {
-            Transform t = this;
-            foreach (string part in path.Split('/')) {
-                Transform found = null;
-                foreach (Transform c in t.children) if (c.name == part) { found = c; break; }
-                if (found is null) return null;
-                t = found;
-            }
-            return t;
+        /// <summary>A direct child by name.</summary>
+        public Transform Find(string name) {
+            foreach (Transform c in children) if (c.name == name) return c;
+            return null;
         }
 
         public Vector3 lossyScale {
@@ -216,7 +195,7 @@ namespace UnityEngine
             get { return parentTransform is null ? localRotation : parentTransform.rotation * localRotation; }
             set { localRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p) {

@@ -205,10 +205,7 @@ namespace UnityEngine
         static void send(MonoBehaviour mb, string message, object arg = null) {
             MethodInfo m = findMethod(mb.GetType(), message);
             if (m == null) return;
-            try {
-                object result = m.Invoke(mb, m.GetParameters().Length == 1 ? new[] { arg } : null);
-                if (result is IEnumerator) mb.StartCoroutine((IEnumerator)result);
-            } catch (Exception e) { logException(e); }
+            try { m.Invoke(mb, m.GetParameters().Length == 1 ? new[] { arg } : null); } catch (Exception e) { logException(e); }
         }
 
         static void sendToObject(GameObject go, string message, object arg = null, bool enabledOnly = true) {
@@ -349,7 +346,7 @@ namespace UnityEngine
         public static float fixedDeltaTime = PlayerLoop.frameTime;
     }
 
-    public enum KeyCode { None, Space }
+    public enum KeyCode { Space }
 
     public static class Input
     {
@@ -387,7 +384,7 @@ namespace UnityEngine.Events
 namespace UnityEngine.SceneManagement
 {
     public struct Scene { public string name; }
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     /// <summary>A load happens at the end of the frame: the scene's objects go and the host's builder runs.</summary>
     public static class SceneManager
