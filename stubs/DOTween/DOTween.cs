@@ -108,7 +108,7 @@ namespace DG.Tweening
         }
 
         public static int Kill(object targetOrId) { return targetOrId == null ? 0 : Kill(Find(targetOrId)); }
-        /// <summary>No caller completes the tweens it kills.</summary>
+        /// <summary>complete is ignored: no caller passes true.</summary>
         public static int KillAll(bool complete = false) { return Kill(Find(null)); }
         public static int Pause(object targetOrId) { return targetOrId == null ? 0 : SetPaused(Find(targetOrId), true); }
     }
