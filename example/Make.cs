@@ -40,7 +40,7 @@ public static class Make
         return go.AddComponent<ObjectSequence>();
     }
 
-    public static readonly string[] digitNames = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
+    static readonly string[] digitNames = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
 
     /// <summary>A digit: a sequence of the looks "0".."9".</summary>
     public static ObjectSequence Digit(string name, float x, float y, Transform parent = null)

@@ -192,6 +192,7 @@ public class CalculateTime : MainGameScript
             
             currentSet = rndSet.getRandom(false);
         }while(currentSet==lastSet);
+        lastSet = currentSet;
         
         sets.setCurrentChildIndex(currentSet);
         

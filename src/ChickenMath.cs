@@ -343,6 +343,14 @@ public class ChickenMath : MainGameScript
             // Drops the last drawn index from the rule so the next question uses the same chicken
             // pool again after a timeout.
             rndChicken.randomRule.removeBlock(rndChicken.randomRule.getLastBlock());
+            // A chicken selected when the time ran out is let go, so one tap cannot answer the
+            // next question.
+            if (clickedChickenBubble != null)
+            {
+                clickedChickenAnimator.Play("idle", 0);
+                clickedChickenBubble.SetActive(false);
+                clickedChickenBubble = null;
+            }
             putQ();
         }
     }

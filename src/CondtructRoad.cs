@@ -93,12 +93,12 @@ public class CondtructRoad : MainGameScript {
 
         SetupSpritesForgeneratedPath();
 
-        // Randomizers take their sizes from the first grid cell and first word-part set, so all of
-        // them must match those sizes.
+        // Randomizers take their sizes from the first grid cell, the first set's words and its first
+        // word's parts, so all of them must match those sizes.
         rndElement = new Randomizer(grid[0][0].children, false);
         rndSet = new Randomizer(sets.children, false);
         rndSetWord = new Randomizer(setWordParts[0].elements, false);
-        rndSetWordPart = new Randomizer(setWordParts[0].elements, false);
+        rndSetWordPart = new Randomizer(setWordParts[0][0].children, false);
 
         for (int i = 0; i < grid.Length; i++) {
             for (int j = 0; j < grid[i].elements.Length; j++) {

@@ -497,8 +497,11 @@ public class ConnectBugs : MainGameScript
             // If spawns left, spawn 2 new bugs.
             if (numberOfSpawns >= bugPairs)
             {
-                // Reset usedbugindexes
-                usedBugIndexes = new List<int>();
+                // Free only the matched pair's words, so the new pair cannot repeat a word still shown
+                foreach (GameObject bug in new[] { bug1, bug2 })
+                {
+                    usedBugIndexes.Remove((int)bug.GetComponent<ObjectSequence>().CurrentChild.GetComponent<ObjectSequence>().CurrentChild.GetComponent<ObjectSequence>().CurrentChildIndex);
+                }
 
                 SpawnTwoNewBugs();
             }

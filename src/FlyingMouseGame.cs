@@ -95,6 +95,7 @@ public class FlyingMouseGame : MainGameScript
             // The win is reported only when the good particle effect finishes, so the effect plays
             // out before die(1) runs.
             Instantiate(goodEffectPrefab, pos, Quaternion.identity).ParticleSystemDone += EndGame;
+            done = true;
             Destroy(mouse);
         }
     }

@@ -295,16 +295,16 @@ public class JumpingCat : MainGameScript {
                 continue;
             }
 
-            // Round one uses a run of consecutive numbers: one random start no higher than 96,
-            // then each next cheese adds one. A start of 90 with 6 cheeses gives 90 to 95. The
-            // order is then shuffled below.
+            // Round one uses a run of consecutive numbers: one random start low enough for the run
+            // to end at 99 at most, then each next cheese adds one. A start of 90 with 6 cheeses
+            // gives 90 to 95. The order is then shuffled below.
             if (stage == 0) {
                 if (randNum < 0) {
                     do {
                         rand1 = UnityEngine.Random.Range(0, 10);
                         rand2 = UnityEngine.Random.Range(0, 10);
                         randNum = 10 * rand1 + rand2;
-                    } while( randNum == 0 || randNum > 96 || usedRands.Contains(randNum) );    
+                    } while( randNum == 0 || randNum > 100 - (numbers.Length - excludedCheeseIndexes.Count) || usedRands.Contains(randNum) );    
                 } else {
                     randNum++;
                     rand1 = randNum / 10;

@@ -19,6 +19,13 @@ public class LayerOffset : MonoBehaviour
 
     private void Awake()
     {
+        // Awake runs in the editor too, where the shifted orders would be saved with the scene and
+        // shifted again on every load, so the offset is only added in play.
+        if (!Application.isPlaying)
+        {
+            return;
+        }
+
         spriteRenderers = gameObject.GetComponentsInChildren<SpriteRenderer>();
 
         if (!currentOffset.ContainsKey(layerOffsetTag))

@@ -70,21 +70,21 @@ public class PhageLevelManager : MainGameScript
     {
         if (playerWon)
         {
-            StartCoroutine(advanceLevel());
+            StartCoroutine(advanceLevel(1));
         } else
         {
-            // Undoes the increment in advanceLevel so the same level is built again.
-            currentLevelIndex--;
-            StartCoroutine(advanceLevel());
+            // The index stays, so the same level is built again; a restart in the meantime builds
+            // it too.
+            StartCoroutine(advanceLevel(0));
         }
     }
 
     // Wait a time then decide what to do next
-    IEnumerator advanceLevel()
+    IEnumerator advanceLevel(int step)
     {
         yield return new WaitForSeconds(delayBetweenLevels);
         
-        currentLevelIndex++;
+        currentLevelIndex += step;
         if (currentLevelIndex < levels.Length)
         {
             renderLevel();

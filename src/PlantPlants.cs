@@ -74,11 +74,13 @@ public class PlantPlants : MonoBehaviour
 
             StartCoroutine(ArrowClickAnimation(target));
 
+            // Each first piece gets its own coroutine. runningCoroutines counts them all before any
+            // starts, as a run from a planted piece ends at once, so CheckForWin acts only once.
+            runningCoroutines += arrowControllers[arrowIndex].firstPieces.Length;
+
             // Loop through all the possible gameobjects which have to change
             foreach (GameObject firstPiece in arrowControllers[arrowIndex].firstPieces)
             {
-                // Each first piece gets its own coroutine, and runningCoroutines counts them so
-                // CheckForWin acts only once.
                 StartCoroutine(FillEmptyBoxesWithPlants(firstPiece));
             }
         }
@@ -97,9 +99,6 @@ public class PlantPlants : MonoBehaviour
     // The red color animation on a gameobject in a sequence
     IEnumerator FillEmptyBoxesWithPlants(GameObject firstPiece)
     {
-        // Another coroutine has been called, thus keep track off
-        runningCoroutines++;
-
         // Temp bool
         bool canContinue = true;
 

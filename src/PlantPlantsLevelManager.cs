@@ -73,6 +73,8 @@ public class PlantPlantsLevelManager : MainGameScript
                 sManager.Play(clickFXClip);
 
                 clockArrow.DOKill();
+                // A level still due after a lost life is not shown again over this one.
+                CancelInvoke();
                 showLevel();
             }
         }

@@ -157,13 +157,13 @@ public class ScareAntsWithBombs : MainGameScript {
             EndGame(true, barIndicatorMin);
             return;
         }
-        // Permanently lowers the public field; later bombs scare at most this smaller count even
-        // after more ants spawn.
-        if (ants.Count < maxAntsToScare) {
-            maxAntsToScare = ants.Count;
+        // Fewer ants than maxAntsToScare lower this bomb's count only.
+        int antsToScare = maxAntsToScare;
+        if (ants.Count < antsToScare) {
+            antsToScare = ants.Count;
         }
 
-        for (int i = 0; i < maxAntsToScare; i++) {
+        for (int i = 0; i < antsToScare; i++) {
             if (ants.Count == 0) {
                 EndGame(true, barIndicatorMin);
                 return;
@@ -171,8 +171,8 @@ public class ScareAntsWithBombs : MainGameScript {
 
             int antIndex;
             int attempts = 0;
-            // Indices refer to the list after earlier removals, so a stored index may now point to
-            // a different ant; the attempt cap keeps the loop from spinning forever.
+            // A scared ant leaves the list at once, so no index is stored to keep it from a later
+            // draw; the attempt cap keeps the loop from spinning forever.
             do {
                 antIndex = Random.Range(0, ants.Count);
                 attempts++;
@@ -181,7 +181,6 @@ public class ScareAntsWithBombs : MainGameScript {
                 Debug.Log("No more ants found, breaking loop");
                 break;
             }
-            scaredIndices.Add(antIndex);
 
             GameObject currentAnt = ants[antIndex];
             // Removed from the list now so spawning and EndGame no longer count it while it walks
@@ -217,7 +216,7 @@ public class ScareAntsWithBombs : MainGameScript {
 
         // Moves the bar left 1.5 times as far per scared ant as one spawn moves it right, e.g. 0.2
         // * 2 * 1.5 = 0.6.
-        float newBarX = barIndicator.transform.position.x - barIndicatorIncreaseAmount * maxAntsToScare * 1.5f;
+        float newBarX = barIndicator.transform.position.x - barIndicatorIncreaseAmount * antsToScare * 1.5f;
         barIndicator.transform.position = new Vector3(newBarX, barIndicator.transform.position.y, 0);
 
         if (barIndicator.position.x <= barIndicatorMin) {
@@ -321,13 +320,15 @@ public class ScareAntsWithBombs : MainGameScript {
     /// <summary>
     /// Samples random points in a fixed area until none is within range of an existing ant. The
     /// check compares squared distance, so distanceBetweenAnts 3 means about 1.73 units. With a
-    /// crowded area this can loop indefinitely.
+    /// crowded area the last of 10000 tries is taken.
     /// </summary>
     private Vector3 GetAntMovePosition() {
         Vector3 position = Vector3.zero;
         bool tooClose = false;
+        int attempts = 0;
         do {
             position = new Vector3(Random.Range(-8.7f, 8.7f), Random.Range(-3.71f, 0.78f), 0);
+            attempts++;
             tooClose = false;
             foreach (GameObject ant in ants) {
                 if ((ant.transform.position - position).sqrMagnitude < distanceBetweenAnts) {
@@ -335,7 +336,7 @@ public class ScareAntsWithBombs : MainGameScript {
                     break;
                 }
             }
-        } while (tooClose);
+        } while (tooClose && attempts < 10000);
         return position;
     }
 

@@ -128,18 +128,20 @@ public class ScareTheBirds : MainGameScript
     {
         Vector3 pos = Vector3.zero;
         bool isTouching = false;
-        // Retries until a point is clear of every bird and outside the lower middle area; with
-        // many birds this can loop for a long time.
+        int attempts = 0;
+        // Retries until a point is clear of every bird and outside the lower middle area; after
+        // 10000 tries a sky too full for the spacing lets the bird land near another.
         do
         {
             pos = new Vector3(Random.Range(-8.8f, 8.8f), Random.Range(-2.9f, 4.9f), 0f);
+            attempts++;
             isTouching = false;
             //too close to another bird
             foreach (var birdItem in birds)
             {
                 // distanceBetweenBirds is compared with a squared distance, so 4.3 means about
                 // 2.07 units apart.
-                if ((birdItem.transform.position - pos).sqrMagnitude < distanceBetweenBirds)
+                if (attempts < 10000 && (birdItem.transform.position - pos).sqrMagnitude < distanceBetweenBirds)
                 {
                     isTouching = true;
                     break;

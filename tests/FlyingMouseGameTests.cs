@@ -21,6 +21,8 @@ public class FlyingMouseGameTests
         }
         Assert.True(p.Logged("Collect lift arrow"));
         Assert.True(p.Logged("end game good!"));
+        // The game stops with the mouse's body gone at the corn, and nothing uses it after.
+        Assert.False(p.Logged("Exception"));
         Assert.Equal(0, Falls(p));
         Assert.Equal("Interface_Capitol", p.Scene);
     }

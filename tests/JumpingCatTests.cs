@@ -39,6 +39,16 @@ public class JumpingCatTests
     }
 
     [Fact]
+    public void RoundOneIsARunOfSixEndingAt99AtMost()
+    {
+        // Seed 54 first draws 96, whose run of six would reach 101.
+        Play p = new Play("JumpingCat", 54);
+        int[] shown = Enumerable.Range(2, 6).Select(i => number(p.Find("cheese" + i))).OrderBy(n => n).ToArray();
+        Assert.Equal(Enumerable.Range(shown[0], 6), shown);
+        Assert.True(shown[5] <= 99);
+    }
+
+    [Fact]
     public void NextCheeseIsTheLowestNumberLeft()
     {
         Play p = new Play("JumpingCat", 7);

@@ -88,6 +88,9 @@ public class PhageLevelManagerTests
         p.Do("wait 2", "drag A C", "drag A C", "drag A C");
         for (int i = 0; i < 300 && !p.Logged("LEVEL LOST"); i++) p.Do("wait 0.1");
         Assert.Equal("red-computer", Colour(p, "A"));
+        // A restart while the lost level waits builds that level again.
+        p.Do("click restart");
+        Assert.StartsWith("level2", PlayerLoop.objects.First(go => go.name.StartsWith("level") && go.activeInHierarchy).name);
         p.Do("wait 1.5");
         Assert.Equal("blue-you", Colour(p, "A"));
         Assert.Equal(10, Count(p, "A"));

@@ -35,10 +35,25 @@ public class PlantPlantsLevelManagerTests
         // Only piece_1_1 was planted (one poof, at its place); piece_1_2 kept its flower.
         Assert.Equal(new[] { -1f }, p.All("poof(Clone)").Select(g => g.transform.position.x));
         Assert.Equal(middle, Plant(p, "piece_1_2"));
-        // Level 2 in the wrong order: arrow_top starts on a planted piece, so piece_1_3 stays empty.
+        // Level 2 in the wrong order: arrow_top's two runs start on planted pieces, so piece_1_3
+        // stays empty, and the level is judged once.
         p.Do("wait 2.5", "click arrow_left", "wait 1", "click arrow_top", "wait 1");
         Assert.Null(Plant(p, "piece_1_3"));
-        Assert.True(p.Logged("NOT ALL BOXES FILLED, END LEVEL BAD"));
+        Assert.Single(p.log, l => l == "NOT ALL BOXES FILLED, END LEVEL BAD");
         Assert.False(p.Find("life3").activeSelf);
+        Assert.True(p.Find("life2").activeSelf);
+    }
+
+    [Fact]
+    public void ARestartWhileTheLevelWaitsAfterALostLifeLeavesOneClock()
+    {
+        var p = new Play("PlantPlantsLevelManager");
+        p.Do("wait 20.5");
+        Assert.False(p.Find("life3").activeSelf);
+        // The level was due again at 22 s; the restart's clock alone runs out, at 40.5 s.
+        p.Do("click restart", "wait 22");
+        Assert.False(p.Find("life2").activeSelf);
+        Assert.True(p.Find("life1").activeSelf);
+        Assert.Equal("PlantPlantsLevelManager", p.Scene);
     }
 }

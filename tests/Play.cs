@@ -24,6 +24,12 @@ public class Play
         return this;
     }
 
+    /// <summary>Runs the commands; false if they have not ended after that many real seconds (a hang).</summary>
+    public bool Within(int seconds, params string[] commands)
+    {
+        return System.Threading.Tasks.Task.Run(() => Do(commands)).Wait(seconds * 1000);
+    }
+
     public bool Logged(string text) { return log.Any(l => l.Contains(text)); }
 
     public string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }

@@ -19,4 +19,13 @@ public class ScareAntsWithBombsTests
         Assert.True(p.Logged("Score ScareAntsWithBombs: 100"));
         Assert.Equal("Interface_Capitol", p.Scene);
     }
+
+    [Fact]
+    public void AntsLeftAloneComeUntilThereAreTooMany()
+    {
+        var p = new Play("ScareAntsWithBombs", 1);
+        // 30 ants do not all fit the ants' area at the spacing.
+        Assert.True(p.Within(60, "wait 50"));
+        Assert.True(p.Logged("TOO MANY ANTS"));
+    }
 }

@@ -16,4 +16,14 @@ public class ScareTheBirdsTests
         Assert.True(p.Logged("Score ScareTheBirds: 100"));
         Assert.Equal("Interface_Capitol", p.Scene);
     }
+
+    [Fact]
+    public void BirdsStillLandWhenTheSkyIsTooFullForTheSpacing()
+    {
+        var p = new Play("ScareTheBirds", 1);
+        // 30 birds do not all fit the sky at the spacing.
+        p.Find("ScareTheBirds").GetComponent<ScareTheBirds>().maxBirds = 30;
+        Assert.True(p.Within(60, "wait 40"));
+        Assert.True(p.Logged("TOO MANY BIRDS, END GAME BAD"));
+    }
 }

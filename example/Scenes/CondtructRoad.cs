@@ -54,11 +54,11 @@ public static partial class Scenes
             game.antControllers[i] = ant;
         }
 
-        // Per set: its words, each split in three parts; a look hides one part ("?", its child 0).
+        // Per set: four words, each split in three parts; a look hides one part ("?", its child 0).
         string[] setNames = { "fruits", "animals" };
         string[][] words = {
-            new[] { "ba-na-na", "pa-pa-ya", "to-ma-to" },
-            new[] { "go-ril-la", "kan-ga-roo", "e-le-phant" } };
+            new[] { "ba-na-na", "pa-pa-ya", "to-ma-to", "ap-ri-cot" },
+            new[] { "go-ril-la", "kan-ga-roo", "e-le-phant", "cro-co-dile" } };
         game.box = Make.Obj("box", 0, -3);
         game.sets = Make.Add<ObjectSequence>("sets", 0, -4, game.box.transform);
         game.setClickables = new MultiDimensionalGameObjectArray[2];
@@ -66,7 +66,7 @@ public static partial class Scenes
         {
             Transform panel = Make.Obj(setNames[s], 0, -4, game.sets.transform).transform;
             game.setClickables[s] = new MultiDimensionalGameObjectArray {
-                elements = words[s].Select((w, k) => Make.Button(w.Replace("-", ""), -3 + 3 * k, -4, panel, 2, 1)).ToArray() };
+                elements = words[s].Select((w, k) => Make.Button(w.Replace("-", ""), -4.5f + 3 * k, -4, panel, 2, 1)).ToArray() };
         }
         game.sets.children = game.sets.transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
         game.setWords = Make.Add<ObjectSequence>("setWords", 0, -2, game.box.transform);
@@ -80,6 +80,7 @@ public static partial class Scenes
                 ObjectSequence word = Make.Add<ObjectSequence>(w.Replace("-", ""), 0, -2, game.setWordSequences[s].transform);
                 for (int k = 0; k < parts.Length; k++)
                     Make.Obj("?", 0, -2, Make.Obj(string.Join("-", parts.Select((q, n) => n == k ? "?" : q)), 0, -2, word.transform).transform);
+                word.children = word.transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
                 return word;
             }).ToArray() };
         }

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using EduUtils.Visual;
 
@@ -6,9 +5,9 @@ public static partial class Scenes
 {
     /// <summary>
     /// Eight cheeses in a row ("cheese1".."cheese8"), each with a plate and a "number" (tens, units;
-    /// a hidden tens digit means 0, and the tens' look "10" shows 100 and 101). The cat starts on the
-    /// lowest number; click the cheeses in ascending order. Used numbers fly to the top-row slots.
-    /// Three stages: the end cheeses are hidden in the first, the last one in the second.
+    /// a hidden tens digit means 0). The cat starts on the lowest number; click the cheeses in
+    /// ascending order. Used numbers fly to the top-row slots. Three stages: the end cheeses are
+    /// hidden in the first, the last one in the second.
     /// </summary>
     public static void JumpingCatScene()
     {
@@ -39,7 +38,7 @@ public static partial class Scenes
             Transform number = Make.Obj("number", x, y - 0.6f, cheese.transform).transform;
             game.cheeseDigits[i] = number;
             game.numbers[i] = new MultiDimensionalSpriteArray { elements = new[] {
-                Make.Seq("tens", x - 0.2f, y - 0.6f, number, Make.digitNames.Append("10").ToArray()), Make.Digit("units", x + 0.2f, y - 0.6f, number) } };
+                Make.Digit("tens", x - 0.2f, y - 0.6f, number), Make.Digit("units", x + 0.2f, y - 0.6f, number) } };
             game.upNumberBgs[i] = Make.Obj("slot" + (i + 1), x, 3);
             game.upNumberBgs[i].SetActive(false);
         }

@@ -8,7 +8,8 @@ public static partial class Scenes
     /// Rows of pieces ("piece_ROW_COL"); a planted piece shows its "plant" child with a flower look.
     /// Each arrow plants from its first pieces rightwards along the row, until a planted piece or
     /// the row's end. A clicked arrow shows alpha=0.5. The clock arrow turns once in 20 s.
-    /// Level 1: any order. Level 2: "arrow_left" stops one piece past a1 (a1's chain ends at a2).
+    /// Level 1: any order. Level 2: "arrow_left" stops one piece past a1 (a1's chain ends at a2),
+    /// "arrow_top" plants both rows from column 2: it must come first.
     /// </summary>
     public static void PlantPlantsLevelManagerScene()
     {
@@ -22,7 +23,7 @@ public static partial class Scenes
         game.clockArrow = Make.Obj("clockArrow", -6, 3, Make.Obj("clock", -6, 3).transform).transform;
         game.levels = new[] {
             plantLevel("level1", new[] { 3 }, -1, ("arrow_left", -2, 0, 1, new[] { "1_1" }), ("arrow_top", 0, 1, 1, new[] { "1_2" })),
-            plantLevel("level2", new[] { 3, 2 }, 1, ("arrow_left", -2, -0.5f, 2, new[] { "1_1", "2_1" }), ("arrow_top", 0, 1, 1, new[] { "1_2" })),
+            plantLevel("level2", new[] { 3, 2 }, 1, ("arrow_left", -2, -0.5f, 2, new[] { "1_1", "2_1" }), ("arrow_top", 0, 1, 1, new[] { "1_2", "2_2" })),
         };
     }
 

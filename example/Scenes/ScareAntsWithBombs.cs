@@ -16,8 +16,6 @@ public static partial class Scenes
         game.badFX = Make.Sound("bad");
         game.bamfFX = Make.Sound("bamf");
         game.starsEffectPrefab = Make.Effect("stars");
-        // At the default spacing (3, about 1.7 units) 30 ants do not fit the ants' area and the search for a free spot never ends.
-        game.distanceBetweenAnts = 1;
 
         string[] good = { "kind", "happy", "brave", "honest", "polite", "helpful", "gentle", "calm", "clever",
             "friendly", "patient", "generous", "careful", "cheerful", "tidy", "fair", "loyal", "caring" };

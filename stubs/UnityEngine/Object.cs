@@ -95,7 +95,13 @@ namespace UnityEngine
     {
         internal GameObject owner;
         public GameObject gameObject { get { return owner; } }
-        public Transform transform { get { return owner.transform; } }
+        /// <summary>Throws once the component is destroyed, as the engine does.</summary>
+        public Transform transform {
+            get {
+                if (destroyed) throw new InvalidOperationException("The " + GetType().Name + " of '" + owner.name + "' has been destroyed but you are still trying to access it.");
+                return owner.transform;
+            }
+        }
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
         public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }

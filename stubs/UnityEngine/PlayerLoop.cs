@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's player loop and static services (Time, Input, Debug, scenes,
-// attributes, events). The host (example/, tests/) drives it: it loads scenes through their
+// Stand-in for the Unity engine's player loop and static services (Time, Input, Debug, Application,
+// scenes, attributes, events). The host (example/, tests/) drives it: it loads scenes through their
 // builders, marks prefabs, feeds the mouse and keys at world points and steps frames.
 using System;
 using System.Collections;
@@ -344,6 +344,12 @@ namespace UnityEngine
         public static float time;
         public static float deltaTime = PlayerLoop.frameTime;
         public static float fixedDeltaTime = PlayerLoop.frameTime;
+    }
+
+    /// <summary>The host only plays: there is no editor.</summary>
+    public static class Application
+    {
+        public static bool isPlaying { get { return true; } }
     }
 
     public enum KeyCode { Space }
