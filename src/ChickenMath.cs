@@ -6,6 +6,7 @@ using EduUtils.Interface.Navigation;
 using EduUtils.Interface.Scorekeeping;
 using EduUtils.Sound;
 using EduUtils.Visual;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -45,8 +46,8 @@ public class ChickenMath : MainGameScript
     int goodChickenIndex;
     GameObject clickedChickenBubble;
     Animator clickedChickenAnimator;
-    System.Collections.Generic.List<GameObject> alreadyClicked;
-    System.Collections.Generic.List<GameObject> chickensOnTree;
+    List<GameObject> alreadyClicked;
+    List<GameObject> chickensOnTree;
     int gameRound = 0;
     Vector3[] chickensInitialPositions;
 
@@ -90,12 +91,12 @@ public class ChickenMath : MainGameScript
         rndFlyPosition = new Randomizer(chickenFlyPositions, false);
 
         timeCalc = new TimeCalculator(1f, timeCalcSpeed);
-        chickensOnTree = new System.Collections.Generic.List<GameObject>();
+        chickensOnTree = new List<GameObject>();
         putQ();
     }
 
-    void ChickenClicked(GameObject target, EduUtils.Events.MouseEventType type){
-        if(type == EduUtils.Events.MouseEventType.MOUSE_CLICKED){
+    void ChickenClicked(GameObject target, MouseEventType type){
+        if(type == MouseEventType.MOUSE_CLICKED){
             if (canClick)
             {
                 // A chicken already answered wrongly for this question is ignored until putQ
@@ -220,7 +221,7 @@ public class ChickenMath : MainGameScript
     }
 
     void GoodEffectDone(ParticleSystemEvent target){
-        chickensOnTree = new System.Collections.Generic.List<GameObject>();
+        chickensOnTree = new List<GameObject>();
 
         // Returns every chicken to its starting position and reactivates the two that were hidden.
         for (int i = 0; i < chickens.Length; i++)
@@ -242,7 +243,7 @@ public class ChickenMath : MainGameScript
     }
 
     void putQ(){
-        alreadyClicked = new System.Collections.Generic.List<GameObject>();
+        alreadyClicked = new List<GameObject>();
 
         // The tens digit of the first number is 2..9 and that of the second is 1..f0-1, so the
         // difference always has two digits; the ones digits satisfy s1 <= f1, so there is no
@@ -280,7 +281,7 @@ public class ChickenMath : MainGameScript
 
         // Holds every value shown so far, so no two chickens show the same number and no decoy
         // equals the answer.
-        System.Collections.Generic.List<int> align = new System.Collections.Generic.List<int>();
+        List<int> align = new List<int>();
         align.Add(val);
 
         int chick0;

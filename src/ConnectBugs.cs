@@ -122,7 +122,7 @@ public class ConnectBugs : MainGameScript
         }
 
         // Create new bug
-        GameObject bug = Instantiate(bugPrefab, spawnPoints[rndSpawnPoint.getRandom()].position, Quaternion.identity) as GameObject;
+        GameObject bug = Instantiate(bugPrefab, spawnPoints[rndSpawnPoint.getRandom()].position, Quaternion.identity);
         bugs.Add(bug);
 
         // destinctiveDot 0, negated connotation 1
@@ -186,7 +186,7 @@ public class ConnectBugs : MainGameScript
         bugController.StartMoving();
 
         // Same as above but now for the linked bug!
-        GameObject secondBug = Instantiate(bugPrefab, spawnPoints[rndSpawnPoint.getRandom()].position, Quaternion.identity) as GameObject;
+        GameObject secondBug = Instantiate(bugPrefab, spawnPoints[rndSpawnPoint.getRandom()].position, Quaternion.identity);
         bugs.Add(secondBug);
 
         ObjectSequence secondOwnSeq = secondBug.GetComponent<ObjectSequence>();
@@ -348,7 +348,7 @@ public class ConnectBugs : MainGameScript
                     dist += 0.5f;
                     newPos = LerpByDistance(A, B, dist);
 
-                    GameObject dot = Instantiate(dotPrefab, newPos, Quaternion.identity) as GameObject;
+                    GameObject dot = Instantiate(dotPrefab, newPos, Quaternion.identity);
                     dot.transform.LookAt2D(B);
                     dots.Add(dot);
                 }

@@ -73,7 +73,7 @@ public class JumpingCat : MainGameScript {
         badFXClip = sManager.addSound(badFX, "SFX");
 
         foreach (var cheese in cheeses) {
-            cheese.GetOrAddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(CheeseClicked);
+            cheese.GetOrAddComponent<MouseEventSystem>().MouseEvent += CheeseClicked;
         }
 
         // Home positions of the digit objects, saved once so they can be put back before each new
@@ -114,7 +114,7 @@ public class JumpingCat : MainGameScript {
             sManager.Play(goodFXClip);
             
             // The effect object is not kept; ParticleSystemCleaner is left to clean it up.
-            ParticleSystemCleaner fx = (ParticleSystemCleaner)Instantiate(goodEffectPrefab, target.transform.position,
+            Instantiate(goodEffectPrefab, target.transform.position,
                 Quaternion.identity);
 
             // Cat look at cheese
@@ -213,12 +213,12 @@ public class JumpingCat : MainGameScript {
             stage++;
 
             sManager.Play(goodFXClip);
-            ParticleSystemCleaner fx = (ParticleSystemCleaner)Instantiate(finalGoodEffectPrefab, 
-                new Vector3(0,0,0),
+            ParticleSystemCleaner fx = Instantiate(finalGoodEffectPrefab, 
+                Vector3.zero,
                 Quaternion.identity);
 
             // The next round, or the end of the game, waits for the final effect to finish.
-            fx.ParticleSystemDone += new ParticleSystemEvent.ParticlySystemDoneDelegate(FinalGoodEffectDone);
+            fx.ParticleSystemDone += FinalGoodEffectDone;
 
             return;
         }

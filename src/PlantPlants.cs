@@ -49,10 +49,10 @@ public class PlantPlants : MonoBehaviour
     }
 
     // On arrow being clicked
-    private void ArrowClicked(ObjectSequence target, EduUtils.Events.MouseEventType type)
+    private void ArrowClicked(ObjectSequence target, MouseEventType type)
     {
         // If mouse was clicked...
-        if (type == EduUtils.Events.MouseEventType.MouseClicked && canClick)
+        if (type == MouseEventType.MouseClicked && canClick)
         {
             // Remove listener
             target.gameObject.GetComponent<SequenceMouseEvent>().MouseEvent -= ArrowClicked;

@@ -98,7 +98,7 @@ public class PlantPlantsLevelManager : MainGameScript
 
         // This is a fresh copy of the prefab each time, so a restart rebuilds the grid from
         // scratch. currentLevelIndex must be below levels.Length.
-        currentLevel = Instantiate(levels[currentLevelIndex]) as PlantPlants;
+        currentLevel = Instantiate(levels[currentLevelIndex]);
         
         // Set events
         currentLevel.gameObject.SetActive(true);

@@ -49,7 +49,7 @@ public class TrapTheMouse : MonoBehaviour {
                     grid[i].elements[j].setCurrentChildIndex(rndHex.getRandom(false));
 
                     SequenceMouseEvent mouseEvent = grid[i].elements[j].gameObject.GetOrAddComponent<SequenceMouseEvent>();
-                    mouseEvent.MouseEvent += new GenericMouseEvent<ObjectSequence>.MouseDelegate(CellClicked);
+                    mouseEvent.MouseEvent += CellClicked;
                 }
             }
         }
@@ -80,7 +80,7 @@ public class TrapTheMouse : MonoBehaviour {
 
         SequenceMouseEvent mouseEvent = target.gameObject.GetComponent<SequenceMouseEvent>();
         // A removed cell stops listening for clicks, so it cannot be clicked again.
-        mouseEvent.MouseEvent -= new GenericMouseEvent<ObjectSequence>.MouseDelegate(CellClicked);
+        mouseEvent.MouseEvent -= CellClicked;
 
         Instantiate(poofEffectPrefab, target.transform.position,
         Quaternion.identity);
@@ -362,7 +362,7 @@ public class TrapTheMouse : MonoBehaviour {
 
         RotateMouse(grid[newX][newY].transform.position);
 
-        mouse.DOLocalMove(new Vector3(0, 0, 0), mouseMoveSpeed)
+        mouse.DOLocalMove(Vector3.zero, mouseMoveSpeed)
         .SetEase(Ease.Linear)
         .OnComplete(() => canClick = true);
     }
@@ -429,10 +429,10 @@ public class TrapTheMouse : MonoBehaviour {
             DoSound(1);
         }
 
-        ParticleSystemCleaner fx = (ParticleSystemCleaner)Instantiate(goodEffectPrefab, mouse.transform.position,
+        ParticleSystemCleaner fx = Instantiate(goodEffectPrefab, mouse.transform.position,
             Quaternion.identity);
 
-        fx.ParticleSystemDone += new ParticleSystemEvent.ParticlySystemDoneDelegate(EndGameGood);
+        fx.ParticleSystemDone += EndGameGood;
     }
 
     void EndGameGood(ParticleSystemEvent target) {

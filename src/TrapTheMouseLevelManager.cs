@@ -66,8 +66,8 @@ public class TrapTheMouseLevelManager : MainGameScript {
 
         // Subscriptions go on the new copy, and the destroyed one disappears along with its
         // handlers.
-        currentLevel.TrapTheMouseLevelDone += new UnityEngine.Events.UnityAction<int>(levelDone);
-        currentLevel.DoSound += new UnityEngine.Events.UnityAction<int>(DoSound);
+        currentLevel.TrapTheMouseLevelDone += levelDone;
+        currentLevel.DoSound += DoSound;
 
         canClick = true;
     }

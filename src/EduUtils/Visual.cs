@@ -117,8 +117,8 @@ namespace EduUtils.Visual
 
     public class ParticleSystemEvent : MonoBehaviour
     {
-        public delegate void ParticlySystemDoneDelegate(ParticleSystemEvent target);
-        public event ParticlySystemDoneDelegate ParticleSystemDone;
+        public delegate void ParticleSystemDoneDelegate(ParticleSystemEvent target);
+        public event ParticleSystemDoneDelegate ParticleSystemDone;
 
         protected void raiseDone()
         {
