@@ -201,7 +201,7 @@ public class CalculateTime : MainGameScript
         
         reListenSound = sManager.Play(speechFXClip[currentSet]);
 
-        isHalfHour = Random.Range(0, 2)==1 ? true : false;
+        isHalfHour = Random.Range(0, 2)==1;
 
         // A half-hour start plus a half-hour duration crosses into the next hour: 2:30 plus 1:30
         // gives 4:00, one extra hour.
@@ -276,14 +276,12 @@ public class CalculateTime : MainGameScript
                 StartCoroutine(
                     AnimateInitialTime(
                         tempRndHour,
-                        (Random.value<0.5f?true:false),
+                        Random.value<0.5f,
                         minuteArrows[i],
                         hourArrows[i]
                 )); 
             }
         }
-
-        randHours = null;
     }
 
      IEnumerator AnimateInitialTime(int startHour, bool isHalfHour, Transform minuteArrow, Transform hourArrow){

@@ -185,21 +185,21 @@ public class ChickenMath : MainGameScript
     void ChickenFlyDone(){
         clickedChickenAnimator.Play("idle", 0);
 
-        bool tmp = false;
+        bool roundDone = false;
 
         // Round 0 ends once every chicken except the two hidden ones has flown; the later round
         // needs all of them.
         if(gameRound == 0){
             if(chickensOnTree.Count == (chickens.Length - 2)){
-                tmp = true;
+                roundDone = true;
             }
         }else{
             if(chickensOnTree.Count == chickens.Length){
-                tmp = true;
+                roundDone = true;
             }
         }
 
-        if (tmp)
+        if (roundDone)
         {
             if (gameRound > 0)
             {
@@ -318,8 +318,6 @@ public class ChickenMath : MainGameScript
                 chickenNumbers[i][1].setCurrentChildIndex(chick1);
             }
         }
-
-        align = null;
 
         Debug.Log("goodChickenIndex: " + goodChickenIndex + ", good number: " + val);
 

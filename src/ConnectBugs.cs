@@ -416,8 +416,7 @@ public class ConnectBugs : MainGameScript
     {
         // This gives the point x units from A along the line to B. For example, A(0,0), B(3,4) and
         // x = 0.5 give (0.3,0.4). If A equals B, the result is A.
-        Vector3 P = x * Vector3.Normalize(B - A) + A;
-        return P;
+        return x * Vector3.Normalize(B - A) + A;
     }
 
     // Destroy bugs and start a new set of bugs. If score is reached, round is done.

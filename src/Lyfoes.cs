@@ -121,12 +121,11 @@ public class Lyfoes : MonoBehaviour
                         float moveTime = timeCalc.calcTime(popedOutBall.transform.position, targetPosition);
 
                         int tempTubeIndex = firstTubeIndex;
-                        int tempFreePositionIndex = tempFreePosition;
                         var tempPopedOutBall = popedOutBall.transform;
 
                         popedOutBall.transform.DOMoveY(targetPosition.y, moveTime).SetEase(Ease.Linear).OnComplete(
                             () => {
-                                tubeControllers[tempTubeIndex].PopIn(tempPopedOutBall, tempFreePositionIndex);
+                                tubeControllers[tempTubeIndex].PopIn(tempPopedOutBall, tempFreePosition);
                                 tubeControllers[tempTubeIndex].canClick = true;
                             }
                         );
@@ -142,20 +141,16 @@ public class Lyfoes : MonoBehaviour
     void MoveBallDowntoNewTube(int targetTubeIndex, Transform popedOutBall){
 
             tubeControllers[targetTubeIndex].canClick = false;
-            int tempFreePosition1 = tubeControllers[targetTubeIndex].GetFirstFreePosition();
-            Vector3 targetPosition1 = tubeControllers[targetTubeIndex].positions[tempFreePosition1].position;
-            float moveTime1 = timeCalc.calcTime(popedOutBall.position, targetPosition1);
-
-            int tempTubeIndex = targetTubeIndex;
-            int tempFreePositionIndex = tempFreePosition1;
-            var tempPopedOutBall = popedOutBall;
+            int freePosition = tubeControllers[targetTubeIndex].GetFirstFreePosition();
+            Vector3 targetPosition = tubeControllers[targetTubeIndex].positions[freePosition].position;
+            float moveTime = timeCalc.calcTime(popedOutBall.position, targetPosition);
 
             // The ball is reparented only after the downward move, so the win check sees the final
             // layout.
-            popedOutBall.DOMoveY(targetPosition1.y, moveTime1).SetEase(Ease.Linear).OnComplete(
+            popedOutBall.DOMoveY(targetPosition.y, moveTime).SetEase(Ease.Linear).OnComplete(
                 () => {
-                    tubeControllers[tempTubeIndex].PopIn(tempPopedOutBall, tempFreePositionIndex);
-                    tubeControllers[tempTubeIndex].canClick = true;
+                    tubeControllers[targetTubeIndex].PopIn(popedOutBall, freePosition);
+                    tubeControllers[targetTubeIndex].canClick = true;
                     CheckForWin();
                 }
             );

@@ -79,8 +79,7 @@ public class PhageShroom : MonoBehaviour
         {
             firstDigit.gameObject.SetActive(true);
             lastDigit.setCurrentChildIndex(currentBugCount % 10);
-            // Integer division already floors, so 57 shows as 5 and 7.
-            firstDigit.setCurrentChildIndex(Mathf.CeilToInt(currentBugCount / 10));
+            firstDigit.setCurrentChildIndex(currentBugCount / 10);
         }
 
         // Max count is 99, so number sequences should be sprited easily

@@ -154,8 +154,7 @@ public class PlantPlants : MonoBehaviour
                 }
                 currentPiece = pieceControllers[currentPieceIndex].nextPiece;
 
-                // The non-short-circuit | evaluates both sides, and either one ends the run.
-                if (currentPiece == null | isCurrentPieceFinal)
+                if (currentPiece == null || isCurrentPieceFinal)
                 {
                     canContinue = false;
                 }

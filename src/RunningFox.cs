@@ -238,8 +238,6 @@ public class RunningFox : MainGameScript
             wordParts[currentWordIndex][i].setCurrentChildIndex(rndIndex);
         }
 
-        used = null;
-
         //CHOOSING GOOD PICTURE
         do
         {
@@ -271,8 +269,6 @@ public class RunningFox : MainGameScript
                 pictures[i].setCurrentChildIndex(newPic);
             }
         }
-
-        used = null;
 
         canClick = true;
     }

@@ -150,8 +150,6 @@ public class ScareAntsWithBombs : MainGameScript {
         bombs[bombIndex].gameObject.SetActive(false);
         bombs[bombIndex].transform.position = new Vector3(bombs[bombIndex].transform.position.x, bombsYCoord, 0);
 
-        List<int> scaredIndices = new List<int>();
-
         // With no ants left there is nothing to scare, so the round counts as won.
         if (ants.Count == 0) {
             EndGame(true, barIndicatorMin);
@@ -169,18 +167,8 @@ public class ScareAntsWithBombs : MainGameScript {
                 return;
             }
 
-            int antIndex;
-            int attempts = 0;
-            // A scared ant leaves the list at once, so no index is stored to keep it from a later
-            // draw; the attempt cap keeps the loop from spinning forever.
-            do {
-                antIndex = Random.Range(0, ants.Count);
-                attempts++;
-            } while (scaredIndices.Contains(antIndex) && attempts < 10000);
-            if (attempts >= 10000) {
-                Debug.Log("No more ants found, breaking loop");
-                break;
-            }
+            // A scared ant leaves the list at once, so every ant still in it can be drawn.
+            int antIndex = Random.Range(0, ants.Count);
 
             GameObject currentAnt = ants[antIndex];
             // Removed from the list now so spawning and EndGame no longer count it while it walks
@@ -212,7 +200,6 @@ public class ScareAntsWithBombs : MainGameScript {
                     DestroyAnt(currentAnt);
                 });
         }
-        scaredIndices = null;
 
         // Moves the bar left 1.5 times as far per scared ant as one spawn moves it right, e.g. 0.2
         // * 2 * 1.5 = 0.6.

@@ -309,7 +309,6 @@ public class WaterTheFlowers : MainGameScript
 
         Debug.Log("goodWaterCan: " + goodWaterCan);
         
-        int ih1 = canNumbers[0].elements[0].children.Length;
         // n1 is 10..90 and n2 is 1..9, so the sum is 11..99 and fits two digits. Example: 47 + 8 =
         // 55 shows as 4,7 / 0,8 / 5,5.
         int n1 = Random.Range(10, 91);
@@ -479,8 +478,6 @@ public class WaterTheFlowers : MainGameScript
             }
         }
 
-        prevVals = null;
-        
         canClick = true;
 
         // The wilting animation and the timer share flowerAnimationTime, so the flower dies just
