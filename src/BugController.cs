@@ -54,7 +54,7 @@ public class BugController : MonoBehaviour
     private void Move()
     {
         Vector3 newPos = GetNewMovePosition();
-        float newSpeed = timeCalc.calcTime(thisTransform.position, newPos);
+        float moveTime = timeCalc.calcTime(thisTransform.position, newPos);
 
         thisTransform.DOKill();
 
@@ -67,7 +67,7 @@ public class BugController : MonoBehaviour
         visibleSprite.rotation = rotation;
        
         // Position/Logic bug movement
-        thisTransform.DOMove(newPos,newSpeed).SetEase(Ease.Linear).OnComplete(Move);
+        thisTransform.DOMove(newPos,moveTime).SetEase(Ease.Linear).OnComplete(Move);
     }
 
     // Returns a new vector 3 position away

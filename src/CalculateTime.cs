@@ -205,7 +205,7 @@ public class CalculateTime : MainGameScript
 
         // A half-hour start plus a half-hour duration crosses into the next hour: 2:30 plus 1:30
         // gives 4:00, one extra hour.
-        int tempHalfHour = (isHalfHour && setTime.isSetMinuteHalf ? 1 : 0);
+        int halfHourCarry = (isHalfHour && setTime.isSetMinuteHalf ? 1 : 0);
 
         // Keeps the answer within 0..11 so the hour hand needs at most 11 steps; this never ends
         // if setHour alone is above 11.
@@ -214,7 +214,7 @@ public class CalculateTime : MainGameScript
                 rndHour.randomRule.Reset();
 
             startHour = rndHour.getRandom(false); 
-        }while(startHour + setTime.setHour + tempHalfHour > 11);
+        }while(startHour + setTime.setHour + halfHourCarry > 11);
 
         Debug.Log("Using original time:" + startHour + (isHalfHour?":30":":00"));
 
@@ -227,11 +227,11 @@ public class CalculateTime : MainGameScript
             )
         );
 
-        int goodHour = startHour + setTime.setHour + tempHalfHour;
+        int goodHour = startHour + setTime.setHour + halfHourCarry;
         bool goodIsHalfHour;
 
         // Adding :30 flips the minute half; :30 plus :30 lands on the hour, with the carry already
-        // in tempHalfHour.
+        // in halfHourCarry.
         if(isHalfHour){
             goodIsHalfHour = !setTime.isSetMinuteHalf;
         }else{
@@ -263,19 +263,19 @@ public class CalculateTime : MainGameScript
                 )); 
             }else{
                 
-                int tempRndHour;
+                int wrongHour;
 
                 // Needs at most 12 clocks in total, otherwise no unused hour is left and the loop
                 // never ends.
                 do{
-                    tempRndHour = Random.Range(0, 12);
-                }while(randHours.Contains(tempRndHour));
+                    wrongHour = Random.Range(0, 12);
+                }while(randHours.Contains(wrongHour));
 
-                randHours.Add(tempRndHour);
+                randHours.Add(wrongHour);
 
                 StartCoroutine(
                     AnimateInitialTime(
-                        tempRndHour,
+                        wrongHour,
                         Random.value<0.5f,
                         minuteArrows[i],
                         hourArrows[i]

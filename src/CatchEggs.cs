@@ -48,7 +48,7 @@ public class CatchEggs : MainGameScript
     public bool canClick = false;
 
     Randomizer rndChicken;
-    List<GameObject> spawndeEggs;
+    List<GameObject> spawnedEggs;
     bool isEnd = false;
     int eggsCatched = 0;
 
@@ -69,13 +69,13 @@ public class CatchEggs : MainGameScript
         bottom.GetOrAddComponent<ColliderEventSystem>().TriggerEntered += BottomTriggerEntered;
         // Only the first Length-1 chickens lay good eggs; the last transform is kept for bad eggs.
         rndChicken = new Randomizer(0, chickenTransforms.Length - 2, false);
-        spawndeEggs = new List<GameObject>();
+        spawnedEggs = new List<GameObject>();
         putQ();
     }
 
     void BottomTriggerEntered(ColliderEventSystem eventTarget, Collider2D other)
     {
-        spawndeEggs.Remove(other.gameObject);
+        spawnedEggs.Remove(other.gameObject);
         Destroy(other.gameObject);
     }
 
@@ -114,7 +114,7 @@ public class CatchEggs : MainGameScript
 
                     DOTween.KillAll(false);
 
-                    foreach (GameObject g in spawndeEggs)
+                    foreach (GameObject g in spawnedEggs)
                     {
                         g.GetComponent<Rigidbody2D>().simulated = false;
                     }
@@ -163,7 +163,7 @@ public class CatchEggs : MainGameScript
                 progressBar.localScale = new Vector3(val, progressBar.localScale.y, progressBar.localScale.z);
             }
 
-            spawndeEggs.Remove(other.gameObject);
+            spawnedEggs.Remove(other.gameObject);
             Destroy(other.gameObject);
         }
     }
@@ -211,7 +211,7 @@ public class CatchEggs : MainGameScript
 
         GameObject egg = Instantiate(eggToInstantiate, chickenTransforms[rndChickenIndex].position, Quaternion.identity);
 
-        spawndeEggs.Add(egg);
+        spawnedEggs.Add(egg);
     }
 
     void Update()

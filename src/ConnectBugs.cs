@@ -286,8 +286,8 @@ public class ConnectBugs : MainGameScript
             }
 
             // Check if bug is synonym or antonym of selectedBug
-            GameObject currentSelectedBug2 = selectedBug.GetComponent<ObjectSequence>().CurrentChild;
-            GameObject currentSelectedBugVisible2 = currentSelectedBug2.transform.GetChild(currentSelectedBug2.transform.childCount - 1).gameObject;
+            GameObject selectedBugChild = selectedBug.GetComponent<ObjectSequence>().CurrentChild;
+            GameObject selectedBugVisible = selectedBugChild.transform.GetChild(selectedBugChild.transform.childCount - 1).gameObject;
 
             // The word index lies three ObjectSequence levels deep: the variant, then the synonym
             // or antonym group, then the word.
@@ -324,7 +324,7 @@ public class ConnectBugs : MainGameScript
                 target.GetComponent<CircleCollider2D>().enabled = false;
                 selectedBug.GetComponent<CircleCollider2D>().enabled = false;
                 clickedBugVisible.GetComponent<Animator>().enabled = false;
-                currentSelectedBugVisible2.GetComponent<Animator>().enabled = false;
+                selectedBugVisible.GetComponent<Animator>().enabled = false;
 
                 // Don't remove selectedBug reference yet because dotted line needs it aswell
                 tempSelectedBug = selectedBug;
@@ -383,7 +383,7 @@ public class ConnectBugs : MainGameScript
                 sManager.Play(badFXClip);
 
                 // Restore opacity of the selected bug
-                SpriteRenderer selectedBugRenderer = currentSelectedBugVisible2.GetComponent<SpriteRenderer>();
+                SpriteRenderer selectedBugRenderer = selectedBugVisible.GetComponent<SpriteRenderer>();
                 selectedBugRenderer.color = new Color(selectedBugRenderer.color.r, selectedBugRenderer.color.g, selectedBugRenderer.color.b, 1f);
 
                 // Reset selected bug

@@ -234,14 +234,14 @@ public class FlyingMouseGame : MainGameScript
         }
     }
 
-    void addJump(float overwrideForce = 0)
+    void addJump(float overrideForce = 0)
     {
         // Converts current vertical velocity into a force-sized value over one fixed step so the
         // added force only tops it up to the target.
         float currForce = mouse.velocity.y / Time.fixedDeltaTime * mouse.mass;
         float addMaxForce = jumpMaxForce;
-        if (overwrideForce != 0)
-            addMaxForce = overwrideForce;
+        if (overrideForce != 0)
+            addMaxForce = overrideForce;
         
         var add = addMaxForce - currForce;
         // No boost and no click sound when the mouse is already rising at least that fast.

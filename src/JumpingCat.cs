@@ -105,7 +105,7 @@ public class JumpingCat : MainGameScript {
 
         // The correct cheese is the smallest number still in play; one that is used or hidden
         // never counts.
-        int nextIndex = GetNextHigherNumberGreaterThan();
+        int nextIndex = GetLowestUnusedNumberCheeseIndex();
         Debug.Log("nextLowestNumberGreater: "+nextIndex);
         if (targetIndex == nextIndex) {
             canClick = false;
@@ -167,9 +167,9 @@ public class JumpingCat : MainGameScript {
     /// two digit sprites as 10 × tens + units. Start value 100 is above any two-digit number. If no
     /// cheese is left it returns 0.
     /// </summary>
-    int GetNextHigherNumberGreaterThan() {
+    int GetLowestUnusedNumberCheeseIndex() {
         int index = 0;
-        int val = 100;
+        int lowest = 100;
 
         for (int i = 0; i < numbers.Length; i++) {
             if (excludedCheeseIndexes.Contains(i)
@@ -177,9 +177,9 @@ public class JumpingCat : MainGameScript {
                 continue;
             }
 
-            int num = 10 * (int)numbers[i][0].CurrentChildIndex + (int)numbers[i][1].CurrentChildIndex;
-            if (num < val) {
-                val = num;
+            int number = 10 * (int)numbers[i][0].CurrentChildIndex + (int)numbers[i][1].CurrentChildIndex;
+            if (number < lowest) {
+                lowest = number;
                 index = i;
             }
         }
@@ -389,16 +389,16 @@ public class JumpingCat : MainGameScript {
 
     int GetLowestNumberCheeseIndex() {
         int index = 0;
-        int val = 100;
+        int lowest = 100;
 
         for (int i = 0; i < numbers.Length; i++) {
             if (excludedCheeseIndexes.Contains(i)) {
                 continue;
             }
 
-            int num = 10 * (int)numbers[i][0].CurrentChildIndex + (int)numbers[i][1].CurrentChildIndex;
-            if (num < val) {
-                val = num;
+            int number = 10 * (int)numbers[i][0].CurrentChildIndex + (int)numbers[i][1].CurrentChildIndex;
+            if (number < lowest) {
+                lowest = number;
                 index = i;
             }
         }

@@ -211,8 +211,8 @@ public class MakeCherryPies : MonoBehaviour {
         {
             objSeq.setCurrentChildIndex(currentSpriteIndex);
 
-            GameObject gameObject = Instantiate(thickPrefab, sideObjects[nrOfPiesDone].transform.position, Quaternion.identity);
-            thicks.Add(gameObject);
+            GameObject tick = Instantiate(thickPrefab, sideObjects[nrOfPiesDone].transform.position, Quaternion.identity);
+            thicks.Add(tick);
             // One tick per pie goes on the side slots; when every slot is ticked the level ends
             // after the end effect finishes.
             if (++nrOfPiesDone >= sideObjects.Length)
@@ -257,12 +257,12 @@ public class MakeCherryPies : MonoBehaviour {
         foreach (var point in neighbors)
         {
             //get the c ell
-            Transform th = grid[point.x][point.y].transform;
+            Transform cell = grid[point.x][point.y].transform;
             //if there are already 4 children this is a fruit(childCount 0 is background, 4 is fruit)
-            if (th.childCount >= 4 && !points.Contains(point))
+            if (cell.childCount >= 4 && !points.Contains(point))
             {
                 //get the type of the sequence (neighb)
-                ObjectSequence objSeq = th.GetChild(3).gameObject.GetComponent<ObjectSequence>();
+                ObjectSequence objSeq = cell.GetChild(3).gameObject.GetComponent<ObjectSequence>();
                 //if its equal, add to points and recursively continue
                 if (objSeq != null && objSeq.CurrentChildIndex == typeToCheck)
                 {
@@ -287,15 +287,15 @@ public class MakeCherryPies : MonoBehaviour {
             return;
         }
         // randomize the fruit type that appears in the cell and allow click interraction         
-        float index = Random.value;
+        float roll = Random.value;
         // The odds are 70% type 0, 20% type 1 and 10% type 2.
-        if (index < 0.7f)
+        if (roll < 0.7f)
         {
             //regular type
 
             rightObject.setCurrentChildIndex(0);
        
-        }else if (index >= 0.7f && index < 0.9f)
+        }else if (roll >= 0.7f && roll < 0.9f)
         {
             rightObject.setCurrentChildIndex(1);
         }

@@ -84,9 +84,9 @@ public class MakeCherryPiesLevelManager : MainGameScript
         Invoke("addNextLevel", levelDelay);
     }
 
-    private void EndGame(int index)
+    private void EndGame(int result)
     {
-        if (index == 1)
+        if (result == 1)
         {
             Debug.Log("End game good!");
             die(1);

@@ -98,7 +98,7 @@ public class PhageAIPlayer : PhagePlayer
         {
             // Neighbours with 100 or more bugs are never targets; shroom counts are capped at 99
             // so this takes in all.
-            int smallestBugT = 100;
+            int smallestBugCount = 100;
             PhageShroom target = null;
 
             // Find something to send bugs to...
@@ -106,10 +106,10 @@ public class PhageAIPlayer : PhagePlayer
             {
                 // Other top shrooms are skipped so equally strong shrooms do not trade bugs with
                 // each other.
-                if(cShroom.currentBugCount < smallestBugT && !topShrooms.Contains(cShroom) && checkMove(shroom, cShroom))
+                if(cShroom.currentBugCount < smallestBugCount && !topShrooms.Contains(cShroom) && checkMove(shroom, cShroom))
                 {
                     target = cShroom;
-                    smallestBugT = target.currentBugCount;
+                    smallestBugCount = target.currentBugCount;
                 }
             }
             

@@ -56,9 +56,9 @@ public class TrapTheMouse : MonoBehaviour {
 
         // The mouse's starting cell comes from its parent's name, read as "prefix_x_y"; a name in
         // any other form makes Parse throw.
-        string[] name = mouse.parent.name.Split('_');
-        mouseX = Int32.Parse(name[1]);
-        mouseY = Int32.Parse(name[2]);
+        string[] nameParts = mouse.parent.name.Split('_');
+        mouseX = Int32.Parse(nameParts[1]);
+        mouseY = Int32.Parse(nameParts[2]);
 
         mouseDirection = UnityEngine.Random.Range(0, 4);
 
@@ -142,7 +142,7 @@ public class TrapTheMouse : MonoBehaviour {
         return true;
     }
 
-    bool IsMouseTrapped2() {
+    bool IsMouseEnclosed() {
         // Searches all cells the mouse can reach through non-removed neighbours, starting from the
         // mouse. Reaching any edge cell counts as an exit, and no exits means the mouse is
         // trapped.
@@ -204,14 +204,14 @@ public class TrapTheMouse : MonoBehaviour {
     void MouseMove() {
         // Escape is checked before trapped, because an edge cell would also count as an exit for
         // the search.
-        int escapeInfo = CanMouseEscape();
+        int escapeDirection = CanMouseEscape();
 
-        if (escapeInfo != -1) {
-            StartCoroutine(MouseEscaped(escapeInfo));
+        if (escapeDirection != -1) {
+            StartCoroutine(MouseEscaped(escapeDirection));
             return;
         }
 
-        if (IsMouseTrapped2()) {
+        if (IsMouseEnclosed()) {
             MouseTrapped();
             return;
         }
@@ -367,8 +367,8 @@ public class TrapTheMouse : MonoBehaviour {
         .OnComplete(() => canClick = true);
     }
 
-    void RotateMouse(Vector3 newRotation) {
-        Vector3 vectorToTarget = newRotation - mouse.transform.position;
+    void RotateMouse(Vector3 targetPosition) {
+        Vector3 vectorToTarget = targetPosition - mouse.transform.position;
         Quaternion q = Quaternion.AngleAxis(Mathf.Atan2(vectorToTarget.y, vectorToTarget.x) * Mathf.Rad2Deg - 90, Vector3.forward);
         mouse.transform.rotation = q;
     }
@@ -390,29 +390,29 @@ public class TrapTheMouse : MonoBehaviour {
 
         // The mouse is taken off its cell so it can leave the grid.
         mouse.parent = null;
-        Vector3 tmpVec;
+        Vector3 exitPosition;
 
         switch (dir) {
             case 0:
-                tmpVec = new Vector3(mouse.transform.position.x, mouse.transform.position.y + 3, 0);
+                exitPosition = new Vector3(mouse.transform.position.x, mouse.transform.position.y + 3, 0);
             break;
             case 1:
-                tmpVec = new Vector3(mouse.transform.position.x + 3, mouse.transform.position.y, 0);
+                exitPosition = new Vector3(mouse.transform.position.x + 3, mouse.transform.position.y, 0);
             break;
             case 2:
-                tmpVec = new Vector3(mouse.transform.position.x, mouse.transform.position.y - 3, 0);
+                exitPosition = new Vector3(mouse.transform.position.x, mouse.transform.position.y - 3, 0);
             break;
             case 3:
-                tmpVec = new Vector3(mouse.transform.position.x - 3, mouse.transform.position.y, 0);
+                exitPosition = new Vector3(mouse.transform.position.x - 3, mouse.transform.position.y, 0);
             break;
             default:
-                tmpVec = new Vector3(mouse.transform.position.x, mouse.transform.position.y + 3, 0);
+                exitPosition = new Vector3(mouse.transform.position.x, mouse.transform.position.y + 3, 0);
             break;
         }
 
-        RotateMouse(tmpVec);
+        RotateMouse(exitPosition);
 
-        mouse.DOMove(tmpVec, mouseMoveSpeed)
+        mouse.DOMove(exitPosition, mouseMoveSpeed)
         .SetEase(Ease.Linear)
         .OnComplete(() => EndGameBad());
     }

@@ -72,10 +72,10 @@ public class TrapTheMouseLevelManager : MainGameScript {
         canClick = true;
     }
 
-    void levelDone (int index) {
+    void levelDone (int result) {
         canClick = false;
 
-        if (index == 1) {
+        if (result == 1) {
             Debug.Log("LEVEL DONE");
             currentLevelIndex++;
             Invoke("addNextLevel", levelDelay);

@@ -35,9 +35,9 @@ public class TubeController : MonoBehaviour
     public ObjectSequence PopOut(){
         ObjectSequence tempResult = null;
         // The highest filled slot is the top ball, the one lifted out.
-        int firstFreePosition = GetFirstBallPosition();
-        if(firstFreePosition>=0){
-            tempResult = positions[firstFreePosition].GetChild(0).gameObject.GetComponent<ObjectSequence>();
+        int firstBallPosition = GetFirstBallPosition();
+        if(firstBallPosition>=0){
+            tempResult = positions[firstBallPosition].GetChild(0).gameObject.GetComponent<ObjectSequence>();
             tempResult.transform.parent=transform;
             
         }

@@ -52,8 +52,8 @@ public class WaterTheFlowers : MainGameScript
 
     private int missingNumbersPos;
     private int goodFlower;
-    private int[] firstGoodFlowerNumber = new int[2];
-    private int[] secondGoodFlowerNumber = new int[2];
+    private int[] addendTens = new int[2];
+    private int[] addendOnes = new int[2];
 
     private int goodWaterCan;
 
@@ -315,17 +315,17 @@ public class WaterTheFlowers : MainGameScript
         int n2 = Random.Range(1, 10);
         int result = n1 + n2;
 
-        firstGoodFlowerNumber[0]  = n1 / 10;
-        secondGoodFlowerNumber[0] = n1 % 10;
+        addendTens[0] = n1 / 10;
+        addendOnes[0] = n1 % 10;
         // The second addend is always one digit, so its tens slot is 0 and is hidden below.
-        firstGoodFlowerNumber[1]  = 0;
-        secondGoodFlowerNumber[1] = n2;
+        addendTens[1] = 0;
+        addendOnes[1] = n2;
 
-        flowerNumbers[goodFlower].elements[0].setCurrentChildIndex(firstGoodFlowerNumber[0]);
-        flowerNumbers[goodFlower].elements[1].setCurrentChildIndex(secondGoodFlowerNumber[0]);
+        flowerNumbers[goodFlower].elements[0].setCurrentChildIndex(addendTens[0]);
+        flowerNumbers[goodFlower].elements[1].setCurrentChildIndex(addendOnes[0]);
 
-        flowerNumbers[goodFlower].elements[2].setCurrentChildIndex(firstGoodFlowerNumber[1]);
-        flowerNumbers[goodFlower].elements[3].setCurrentChildIndex(secondGoodFlowerNumber[1]);
+        flowerNumbers[goodFlower].elements[2].setCurrentChildIndex(addendTens[1]);
+        flowerNumbers[goodFlower].elements[3].setCurrentChildIndex(addendOnes[1]);
 
         flowerNumbers[goodFlower].elements[4].setCurrentChildIndex(result / 10);
         flowerNumbers[goodFlower].elements[5].setCurrentChildIndex(result % 10);
@@ -407,11 +407,11 @@ public class WaterTheFlowers : MainGameScript
 
         // A zero tens digit means the missing number is one digit (always the case for the second
         // addend), so the decoy numbers must be one digit too.
-        bool numberInDecades = canNumbers[goodWaterCan].elements[0].CurrentChildIndex == 0;
+        bool isOneDigit = canNumbers[goodWaterCan].elements[0].CurrentChildIndex == 0;
 
         int start, end;
         int goodCanNumber;
-        if (numberInDecades)
+        if (isOneDigit)
         {
             start = 1;
             end = 10;
@@ -438,7 +438,7 @@ public class WaterTheFlowers : MainGameScript
                     canNumbers[i].elements[1].gameObject.SetActive(true);
                 }
 
-                if (numberInDecades == false && canNumbers[i].elements[0].gameObject.activeSelf == false)
+                if (isOneDigit == false && canNumbers[i].elements[0].gameObject.activeSelf == false)
                 {
                     canNumbers[i].elements[0].gameObject.SetActive(true);
                 }
@@ -456,7 +456,7 @@ public class WaterTheFlowers : MainGameScript
                 canNumbers[i].elements[0].setCurrentChildIndex(randomNumber / 10);
                 canNumbers[i].elements[1].setCurrentChildIndex(randomNumber % 10);
 
-                if (numberInDecades == true)
+                if (isOneDigit == true)
                 {
                     if (canNumbers[i].elements[0].gameObject.activeSelf == true)
                     {
