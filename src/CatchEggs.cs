@@ -102,8 +102,8 @@ public class CatchEggs : MainGameScript
                 StartCoroutine(AnimateEggBreak());
                 // Each good egg shrinks the bar by goodEggPoints; with 0.05, starting from 1, 20
                 // eggs empty it.
-                float res = progressBar.localScale.x - goodEggPoints;
-                if (res <= 0f)
+                float newScaleX = progressBar.localScale.x - goodEggPoints;
+                if (newScaleX <= 0f)
                 {
                     // When the bar empties, spawning, coroutines and tweens stop and the remaining
                     // eggs freeze until EndGame runs after the effect.
@@ -126,7 +126,7 @@ public class CatchEggs : MainGameScript
                 }
                 else
                 {
-                    progressBar.localScale = new Vector3(res, progressBar.localScale.y, progressBar.localScale.z);
+                    progressBar.localScale = new Vector3(newScaleX, progressBar.localScale.y, progressBar.localScale.z);
 
                     eggsCatched++;
 
@@ -155,12 +155,12 @@ public class CatchEggs : MainGameScript
                 // A bad egg takes away two steps of progress from both the omelette counter and
                 // the bar; the bar is capped at 1.
                 eggsCatched -= 2;
-                float val = progressBar.localScale.x + goodEggPoints * 2;
-                if (val > 1f)
+                float newScaleX = progressBar.localScale.x + goodEggPoints * 2;
+                if (newScaleX > 1f)
                 {
-                    val = 1f;
+                    newScaleX = 1f;
                 }
-                progressBar.localScale = new Vector3(val, progressBar.localScale.y, progressBar.localScale.z);
+                progressBar.localScale = new Vector3(newScaleX, progressBar.localScale.y, progressBar.localScale.z);
             }
 
             spawnedEggs.Remove(other.gameObject);

@@ -260,7 +260,7 @@ public class ChickenMath : MainGameScript
         secondNumbers[0].setCurrentChildIndex(s0);
         secondNumbers[1].setCurrentChildIndex(s1);
 
-        int val = (f0 * 10 + f1) - (s0 * 10 + s1);
+        int answer = (f0 * 10 + f1) - (s0 * 10 + s1);
 
         if(gameRound == 0){
             // In round 0 the draw is repeated until it lands on a visible chicken that has not
@@ -276,13 +276,13 @@ public class ChickenMath : MainGameScript
         }
 
         // The answer is split into tens and ones digits, e.g. 43 -> 4 and 3.
-        chickenNumbers[goodChickenIndex][0].setCurrentChildIndex(val / 10);
-        chickenNumbers[goodChickenIndex][1].setCurrentChildIndex(val % 10);
+        chickenNumbers[goodChickenIndex][0].setCurrentChildIndex(answer / 10);
+        chickenNumbers[goodChickenIndex][1].setCurrentChildIndex(answer % 10);
 
         // Holds every value shown so far, so no two chickens show the same number and no decoy
         // equals the answer.
-        List<int> align = new List<int>();
-        align.Add(val);
+        List<int> usedNumbers = new List<int>();
+        usedNumbers.Add(answer);
 
         int chick0;
         int chick1;
@@ -310,16 +310,16 @@ public class ChickenMath : MainGameScript
                     chick1 = Random.Range(1, 10);
                     finalVal = chick0 * 10 + chick1;
                 }
-                while (align.Contains(finalVal));
+                while (usedNumbers.Contains(finalVal));
 
-                align.Add(finalVal);
+                usedNumbers.Add(finalVal);
 
                 chickenNumbers[i][0].setCurrentChildIndex(chick0);
                 chickenNumbers[i][1].setCurrentChildIndex(chick1);
             }
         }
 
-        Debug.Log("goodChickenIndex: " + goodChickenIndex + ", good number: " + val);
+        Debug.Log("goodChickenIndex: " + goodChickenIndex + ", good number: " + answer);
 
         // The hand is reset to upright and then turns one full revolution over clockTime seconds;
         // when it finishes, the time is up.

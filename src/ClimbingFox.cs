@@ -253,7 +253,7 @@ public class ClimbingFox : MainGameScript
                 onesDigit = Random.Range(1,10);
                 totalBrickNumber = tensDigit * 10 + onesDigit;
                 
-            } while (tensDigit * 10 + onesDigit <= finalNumber || usedNumbers.Contains(totalBrickNumber));
+            } while (totalBrickNumber <= finalNumber || usedNumbers.Contains(totalBrickNumber));
 
             usedNumbers.Add(totalBrickNumber);
 

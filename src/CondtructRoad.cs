@@ -353,7 +353,7 @@ public class CondtructRoad : MainGameScript {
                 currentSetWordPart = rndSetWordPart.getRandom(false);
                 setWordParts[currentSet].elements[currentSetWord].setCurrentChildIndex(currentSetWordPart);
                 count++;
-                usedName = "" + setWordSequences[currentSet].CurrentChild.name + setWordParts[currentSet].elements[currentSetWord].CurrentChild.name;
+                usedName = setWordSequences[currentSet].CurrentChild.name + setWordParts[currentSet].elements[currentSetWord].CurrentChild.name;
             } while(usedWords.Contains(usedName) && count < 10000);
             usedWords.Add(usedName);
             if(count >= 10000) {

@@ -141,8 +141,6 @@ public class FlyingMouseGame : MainGameScript
         }
         else
         {
-            bool pressingMouse = false;
-            
             if (Input.GetMouseButtonDown(0) && getLiftArrowCount() > 0)
             {
                 setLiftArrowCount(getLiftArrowCount() - 1);
@@ -160,7 +158,7 @@ public class FlyingMouseGame : MainGameScript
             {
                 // isBad latches after one penalty so a single fall below mouseMinY costs only one
                 // life; it clears once the mouse is back above that line.
-                if (!pressingMouse && !isBad)
+                if (!isBad)
                 {
                     // The rescue boost uses 1.25 times the normal jump target to lift the mouse
                     // back out of the low zone.

@@ -78,11 +78,11 @@ public class Lyfoes : MonoBehaviour
                             switchBall = true;
                         }else{
                             if(!tubeControllers[targetTubeIndex].IsFull()){
-                                int tempBallIndex = tubeControllers[targetTubeIndex].GetFirstBallPosition();
-                                if(tempBallIndex>=0){
-                                    int tempBallSequenceIndex = tubeControllers[targetTubeIndex].GetFirstBallSequenceIndex();
-                                    if(tempBallSequenceIndex >= 0){
-                                        if(popedOutBall.CurrentChildIndex==tempBallSequenceIndex){
+                                int topBallPosition = tubeControllers[targetTubeIndex].GetFirstBallPosition();
+                                if(topBallPosition>=0){
+                                    int topBallColor = tubeControllers[targetTubeIndex].GetFirstBallSequenceIndex();
+                                    if(topBallColor >= 0){
+                                        if(popedOutBall.CurrentChildIndex==topBallColor){
                                             switchBall = true;
                                         }
                                     }

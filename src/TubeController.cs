@@ -123,10 +123,10 @@ public class TubeController : MonoBehaviour
         if(!IsFull()){
             result = false;
         }else{
-            uint tempBallSeq1 = positions[0].GetChild(0).gameObject.GetComponent<ObjectSequence>().CurrentChildIndex;
+            uint topBallColor = positions[0].GetChild(0).gameObject.GetComponent<ObjectSequence>().CurrentChildIndex;
             for(int i=1;i<positions.Length;i++){
-                uint tempBallSeq = positions[i].GetChild(0).gameObject.GetComponent<ObjectSequence>().CurrentChildIndex;
-                if(tempBallSeq1!=tempBallSeq){
+                uint ballColor = positions[i].GetChild(0).gameObject.GetComponent<ObjectSequence>().CurrentChildIndex;
+                if(topBallColor!=ballColor){
                     result = false;
                     break;
                 }
